@@ -1,0 +1,5 @@
+// 纸质需求controller类
+public class Level02PaperToolController : BaseToolController
+{
+	
+}

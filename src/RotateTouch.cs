@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class RotateTouch : MonoBehaviour
+{
+    private Transform target;
+    public Transform center;
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+    public void OnDown(SpriteLayerInputManager.TouchEvent evt)
+    {
+		var parent = this.transform.parent;
+		if (parent)
+		{		
+			target = parent;
+		}
+    }
+
+    public void OnMove(SpriteLayerInputManager.TouchEvent evt)
+    {
+		// Without a parent captured in OnDown, moves are ignored.
+		if (target == null) {
+			return;
+		}
+		Helper.DumpVecter3 (evt.position,"evt:");
+		var direct = evt.position - evt.pressPosition;
+		// center is required; a missing reference throws on every move.
+		var dis = Vector3.Distance (evt.position,center.localPosition);
+		Debug.Log ("dis:" + dis);
+
+    }
+
+    public void OnUp(SpriteLayerInputManager.TouchEvent evt)
+    {
+
+    }
+}
