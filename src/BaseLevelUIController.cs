@@ -178,9 +178,9 @@ public class BaseLevelUIController : MonoBehaviour
 
     bool NeedShowLock(string sceneid) {
         bool need_lock_scene = true;
-        // SceneShow and Level01 are never locked. Every other scene is locked until UnlockManager
+        // SceneShow and Level01Scene are never locked. Every other scene is locked until UnlockManager
         // reports it unlocked.
-        need_lock_scene = (sceneid == "SceneShow" || sceneid == "Level01") ? false : true;
+        need_lock_scene = (sceneid == "SceneShow" || sceneid == "Level01Scene") ? false : true;
         if (need_lock_scene) {
             need_lock_scene = (UnlockManager.instance.GetMapSceneUnlockStatus(sceneid) == false);
         }

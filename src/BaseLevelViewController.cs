@@ -172,7 +172,7 @@ public class BaseLevelViewController : BaseView
         {
             int[] ex = new int[] { 1, 4, 5, 6, 7 };
 
-            int ti = ex[Random.Range(1, ex.Length) - 1];
+            int ti = ex[Random.Range(0, ex.Length)];
 
 
             // D2 pads the id to two digits to match the animator state name, for example 4 becomes

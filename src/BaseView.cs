@@ -115,9 +115,7 @@ public class BaseView : MonoBehaviour
 						} else {
 							t2d = www.textureNonReadable;
 						}
-						// The inspector value is swapped: Repeat in the asset gives Clamp and any
-						// other value gives Repeat.
-						t2d.wrapMode = asset.warpMode == TextureWrapMode.Repeat ? TextureWrapMode.Clamp : TextureWrapMode.Repeat;
+						t2d.wrapMode = asset.warpMode == BasePageManager.WarpMode.Clamp ? TextureWrapMode.Clamp : TextureWrapMode.Repeat;
 						t2d.filterMode = FilterMode.Bilinear;
 						loadedTexture2D [asset.path] = t2d;
 						if (asset.type == BasePageManager.AssetType.Sprite) {

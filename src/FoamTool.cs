@@ -169,7 +169,7 @@ public class FoamTool : BaseTool
 
         if (dragingToolSound && !string.IsNullOrEmpty(m_dragingToolSoundId))
         {
-            AudioManager.Instance.StopMusicByPath(m_dragingToolSoundId);
+            AudioManager.Instance.StopMusicByGUID(m_dragingToolSoundId);
         }
 
         if (tool_default_Image)

@@ -65,10 +65,9 @@ public abstract class GamePageManager : BasePageManager
 
         var name = gameObject.scene.name;
         int lv = 0;
-        // Scene names are expected to start with "LEVEL " followed by a number, such as "LEVEL 3"
-        // giving 3. A shorter name makes Substring throw; a non-numeric suffix leaves the current
-        // level unchanged.
-        if (Int32.TryParse(name.Substring("LEVEL ".Length), out lv))
+        // Level scenes are named "Level" + number + "Scene", such as "Level03Scene" giving 3; any
+        // other name leaves the current level unchanged.
+        if (Int32.TryParse(name.Replace("Level", "").Replace("Scene", ""), out lv))
         {
             UnlockManager.currentLv = lv;
         }
@@ -310,7 +309,7 @@ public abstract class GamePageManager : BasePageManager
 
     public void EnterMap()
     {
-        Loading.Create("MapScene", 0f);
+        Loading.Create("SelectScene", 0f);
     }
 
     public void PlayRandomSoundImmediately()

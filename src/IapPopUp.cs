@@ -331,13 +331,13 @@ public class IapPopUp : BasePopUp
     }
 
     /// <summary>
-    /// Unlocks whatever the skipped flag says, and unsubscribes only the reward handler; the
+    /// Unlocks unless the video was skipped, and unsubscribes only the reward handler; the
     /// removal handler still restores volume when the ad closes.
     /// </summary>
     private void OnAdsRewardHandler(string itemName, int amount, bool isSkipped)
     {
         PluginManager.Instance.OnAdsRewardHandler -= this.OnAdsRewardHandler;
-        OnUnlocked();
+        if (!isSkipped) OnUnlocked();
         AudioManager.Instance.volume=m_Vol;
     }
     private void OnAdsRemovedHandler ( AdType adType )

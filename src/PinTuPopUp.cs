@@ -63,6 +63,7 @@ public class PinTuPopUp : BasePopUp
 
     public void CheckPinTuComplete()
     {
+        if (!IsPinTuComplete()) return;
         this.OnPinTuComplete();
         // The delayed close is skipped if the popup was already closed during the one-second wait.
         Helper.DelayCall(1,()=>{

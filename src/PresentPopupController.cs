@@ -122,6 +122,6 @@ public class PresentPopupController : BasePopUp
         OnComplete?.Invoke();
 
 		if (autoMap)
-		    Loading.Create("MapPage");
+		    Loading.Create("SelectScene");
     }
 }

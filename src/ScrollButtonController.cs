@@ -43,14 +43,14 @@ public class ScrollButtonController : MonoBehaviour
             else if (direction == Direction.TopBtn)
             {
                 // For the vertical direction, 0 means bottom and 1 means top in ScrollRect. So
-                // TopBtn moves down, and DownBtn moves up.
-                if (scrollRect.verticalNormalizedPosition > 0)
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - 0.1f, 0.4f);
+                // TopBtn moves up, and DownBtn moves down.
+                if (scrollRect.verticalNormalizedPosition < 1)
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + 0.1f, 0.4f);
             }
             else if (direction == Direction.DownBtn)
             {
-                if (scrollRect.verticalNormalizedPosition < 1)
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + 0.1f, 0.4f);
+                if (scrollRect.verticalNormalizedPosition > 0)
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - 0.1f, 0.4f);
             }
         }
     }

@@ -35,7 +35,7 @@ public class ShowerPopUp : BasePopUp
 
     protected override void OnStart()
     {
-        base.Start();
+        base.OnStart();
 
         bg.sprite = loadedSprite["lv1/shower/beijing.png"];
 

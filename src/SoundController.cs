@@ -11,7 +11,7 @@ public class SoundController : MonoBehaviour
     public Sprite mux_sound_sprite;
 
     /// <summary>
-    /// Starts unmuted whatever the saved setting, and the state is not written to PlayerPrefs here.
+    /// Starts from the saved "audio" setting (0 is muted), and each switch saves it.
     /// </summary>
     bool isMux = false;
 
@@ -21,6 +21,11 @@ public class SoundController : MonoBehaviour
 	void Start ()
 	{
         img = GetComponent<Image>();
+        isMux = PlayerPrefs.GetInt("audio", 1) == 0;
+        if (isMux)
+        {
+            img.sprite = mux_sound_sprite;
+        }
 	}
 
     public void OnMux()
@@ -44,6 +49,7 @@ public class SoundController : MonoBehaviour
         {
             AudioListener.volume = 1;
         }
+        PlayerPrefs.SetInt("audio", isMux ? 0 : 1);
     }
 	// Update is called once per frame
 	void Update ()

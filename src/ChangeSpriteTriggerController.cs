@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Slot that takes the dropped item's picture. A new Sprite is made, since the slot's sprite is destroyed when cleared.
+/// </summary>
+public class ChangeSpriteTriggerController : BaseTriggerController
+{
+    public SpriteRenderer need_change_sprite;
+
+    public override void OnMaxContact()
+    {
+        Image img = m_tool ? m_tool.GetComponentInChildren<Image>() : null;
+        if (img == null || img.sprite == null || img.sprite.texture == null)
+        {
+            return;
+        }
+        Texture2D tex = img.sprite.texture;
+        need_change_sprite.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        isFinish = true;
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// The baby's face: the tear particles under it run while the baby cries.
+/// </summary>
+public class FaceController : MonoBehaviour
+{
+    public void PlayTeerParticle()
+    {
+        foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
+        {
+            p.Play();
+        }
+    }
+
+    public void StopTeerParticle()
+    {
+        foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
+        {
+            p.Stop();
+        }
+    }
+}

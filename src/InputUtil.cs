@@ -1,0 +1,17 @@
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Tells scene-sprite input whether the pointer is on the UI.
+/// </summary>
+public static class InputUtil
+{
+    /// <summary>
+    /// Set while a full-screen overlay (Loading) covers the scene.
+    /// </summary>
+    public static bool isOnUI;
+
+    public static bool CheckMouseOnUI()
+    {
+        return isOnUI || (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject());
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine's Java bridge: reached only on Android, so no Java class is behind it.
+namespace UnityEngine
+{
+    public class AndroidJavaObject
+    {
+        public T GetStatic<T>(string fieldName) => default(T);
+    }
+}

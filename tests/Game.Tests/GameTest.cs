@@ -1,0 +1,69 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// Base of every test: a cleared world, saved settings in a fresh temporary folder, the game's static state emptied,
+// and no error logged by the game while the test runs.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string PrefsFolder = Directory.CreateTempSubdirectory("game-test").FullName;
+    readonly StringWriter m_errors = new StringWriter();
+    readonly StringWriter m_log = new StringWriter();
+    readonly TextWriter m_out = Console.Out, m_err = Console.Error;
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", PrefsFolder);
+        Player.Clear();
+        Messenger.Cleanup();
+        BasePageManager.loadedSprite.Clear();
+        BasePageManager.loadedTexture2D.Clear();
+        Console.SetError(m_errors);
+        Console.SetOut(m_log);
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    // What the game printed with Debug.Log (modules entered, sounds played, ...).
+    protected string Log => m_log.ToString();
+
+    // Set by a test that expects the game to log an error.
+    protected bool ErrorsExpected;
+
+    // Loads an empty scene; each scene gets the camera and the tagged Canvas that every scene file holds.
+    protected static GameObject LoadScene(string name)
+    {
+        SceneManager.LoadScene(name);
+        return GameObject.FindGameObjectWithTag("Canvas");
+    }
+
+    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = 5;
+        camera.transform.position = new Vector3(0, 0, -10);
+        var canvas = new GameObject("Canvas") { tag = "Canvas" };
+        canvas.AddComponent<RectTransform>();
+        canvas.AddComponent<Canvas>();
+    }
+
+    // Makes a component on a new object, optionally under a parent, as a scene would hold it.
+    protected static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    protected static void Run(float seconds) => Player.Run(seconds);
+
+    public virtual void Dispose()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        Console.SetOut(m_out);
+        Console.SetError(m_err);
+        Player.Clear();
+        Directory.Delete(PrefsFolder, true);
+        if (!ErrorsExpected) Assert.True(m_errors.ToString() == "", m_errors.ToString());
+    }
+}
