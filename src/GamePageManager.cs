@@ -72,6 +72,8 @@ public abstract class GamePageManager : BasePageManager
             UnlockManager.currentLv = lv;
         }
         gamePageInstance = this;
+        // The page's sprites receive OnDown/OnMove/OnUp touches from its input manager.
+        gameObject.AddComponent<SpriteLayerInputManager>();
         StartPreLoad();
     }
 
