@@ -307,7 +307,7 @@ public class BaseTool: MonoBehaviour, IPointerClickHandler, IDragHandler, ICanva
                 var lockGo = new GameObject("lockImg");
                 m_lockImg = lockGo.AddComponent<Image>();
                 m_lockImg.raycastTarget = false;
-                m_lockImg.sprite = adUnlockSprite;
+                m_lockImg.sprite = lockType == LockType.Iap ? iapUnlockSprite : adUnlockSprite;
 
                 if (string.IsNullOrEmpty(groupId))
                 {
@@ -333,7 +333,7 @@ public class BaseTool: MonoBehaviour, IPointerClickHandler, IDragHandler, ICanva
                 var lockGo = new GameObject("lockImg");
                 m_lockImg = lockGo.AddComponent<Image>();
                 m_lockImg.raycastTarget = false;
-                m_lockImg.sprite = adUnlockSprite;
+                m_lockImg.sprite = lockType == LockType.Iap ? iapUnlockSprite : adUnlockSprite;
                 if (string.IsNullOrEmpty(groupId))
                 {
                     m_lockImg.rectTransform.SetParent(transform);

@@ -190,9 +190,7 @@ public class CollisionTriggerTool : BaseTool
             dragParticle2D.Play();
         }
 
-        m_OnToolStart.Invoke();
-
-        // Reset here, after the start event, so each drag gets a fresh hover count.
+        // Reset here, so each drag gets a fresh hover count.
         m_sendCount = 0;
     }
 

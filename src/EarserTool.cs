@@ -25,7 +25,6 @@ public class EarserTool : BaseTool
         {
             dragingParticle.Play();
         }
-        m_OnToolStart.Invoke();
     }
 
     protected override void OnDragTool(UGUIDrag drag, PointerEventData eventData)
@@ -55,7 +54,6 @@ public class EarserTool : BaseTool
                 item.EndDraw();
             }
         }
-        m_OnToolEnd.Invoke();
     }
 
     protected override void OnDragToolTweenOver(UGUIDrag drag)

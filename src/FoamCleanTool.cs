@@ -24,7 +24,6 @@ public class FoamCleanTool : BaseTool
         }
         // Deselects any foam tool still active so foam is not added while rinsing.
         FoamTool.DisableCurrentFoamTool();  
-        m_OnToolStart.Invoke();
     }
 
     protected override void OnDragTool(UGUIDrag drag, PointerEventData eventData)
@@ -57,7 +56,6 @@ public class FoamCleanTool : BaseTool
     protected override void OnDragToolEnd(UGUIDrag drag, PointerEventData eventData)
     {
         base.OnDragToolEnd(drag, eventData);
-        m_OnToolEnd.Invoke();
     }
 
     protected override void OnDragToolTweenOver(UGUIDrag drag)

@@ -119,6 +119,7 @@ public class FoamTool : BaseTool
     protected override void OnDragToolBegin(UGUIDrag drag, PointerEventData eventData)
     {
         base.OnDragToolBegin(drag, eventData);
+        currentTool = this;
 
         if (foam_particle)
         {

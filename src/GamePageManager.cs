@@ -356,7 +356,10 @@ public abstract class GamePageManager : BasePageManager
         if (canvas != null)
         {
             BaseLevelUIController levelUI = canvas.GetComponent<BaseLevelUIController>();
-            levelUI.Reset();
+            if (levelUI)
+            {
+                levelUI.Reset();
+            }
         }
 
         GameObject gameView = GameObject.FindGameObjectWithTag("GameView");

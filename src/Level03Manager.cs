@@ -35,6 +35,7 @@ public class Level03Manager : GamePageManager
   {
     ModuleManager.Instance.EnterModule("babycare_level03");
     viewController.StartGame();
+    uiController.StartGame();
   }
 
   /// <summary>

@@ -45,10 +45,9 @@ public class Level04Manager : GamePageManager
         target_list.RemoveAt(rand_id);
         return target_id;
     }
-    protected override void Start()
+    void Awake()
     {
-        base.Start();
-        // Instance is set after base.Start, so code run inside base.Start cannot use it yet.
+        // Set before any Start: the babies' Start draws their wishes through Instance.
         Instance = this;
     }
     protected override void Init()
@@ -66,6 +65,7 @@ public class Level04Manager : GamePageManager
     protected override void OnLoadingRemoved()
     {
         ModuleManager.Instance.EnterModule("babycare_level04");
+        uiController.StartGame();
         StartCoroutine(ShowAni());
     }
     private IEnumerator ShowAni()

@@ -146,7 +146,6 @@ public class MakeupTool : BaseTool
         currentTool = this;
 
         InitPainter();
-        m_OnToolStart.Invoke();
     }
 
     public override void ResetStatus()
@@ -309,7 +308,5 @@ public class MakeupTool : BaseTool
             GameObject.DestroyImmediate(m_tempPainterCanvas2.gameObject);
             m_tempPainterCanvas2 = null;
         }
-
-        m_OnToolEnd.Invoke();
     }
 }

@@ -98,8 +98,7 @@ public class MenuController : MonoBehaviour
 	{
 		Vector3 pos = normalBtn.localPosition;
 
-        // Counting shown items only closes the gap left by a skipped shop button on the x axis; y
-        // still uses the child index, so a skipped item leaves a gap in a column.
+        // Counting shown items closes the gap a skipped shop button would leave in a row or a column.
         int showMenuNum = 0;
 		for(int i=0,max=contain.childCount; i<max; i++)
 		{
@@ -111,7 +110,7 @@ public class MenuController : MonoBehaviour
             showMenuNum++;
 			Helper.ShowUI(child);
 			// Example: the second shown item in the row with dir (-1, 0) lands at pos.x - 240.
-			Vector3 newPos = new Vector3(pos.x + dir.x * showMenuNum * DELTA_WIDTH, pos.y + dir.y * (i+1) * DELTA_HEIGHT,pos.z);
+			Vector3 newPos = new Vector3(pos.x + dir.x * showMenuNum * DELTA_WIDTH, pos.y + dir.y * showMenuNum * DELTA_HEIGHT,pos.z);
             child.DOKill();
 			child.DOLocalMove(newPos, ani_time).SetEase(Ease.OutBack);
 		}

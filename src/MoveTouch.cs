@@ -28,6 +28,7 @@ public class MoveTouch : MonoBehaviour {
 		}
 		StickController stickController = target.GetComponent<StickController>();
 		stickController.SetState(StickController.State.Move);
+		stickController.OnDown(evt);
 	}
 
 	public void OnMove(SpriteLayerInputManager.TouchEvent evt) {

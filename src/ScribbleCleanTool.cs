@@ -59,7 +59,6 @@ public class ScribbleCleanTool : BaseTool
 
         // Turns off any active scribble tool so the two tools do not paint at the same time.
         ScribbleTool.DisableCurrentScribbleTool();
-        m_OnToolStart.Invoke();
     }
 
     protected override void OnDragTool(UGUIDrag drag, PointerEventData eventData)
@@ -108,7 +107,6 @@ public class ScribbleCleanTool : BaseTool
                 item.EndDraw();
             }
         }
-        m_OnToolEnd.Invoke();
         if (check)
         {
             check.EndDraw();

@@ -47,11 +47,21 @@ public class PluginManager
         iapPlugin = new IapPlugin(this);
     }
 
-    /// <summary>No rewarded ad is ever ready, and nothing is shown instead.</summary>
+    private bool m_rewardReady;
+
+    /// <summary>No rewarded ad is ready, and nothing is shown instead, unless a test's call loaded one.</summary>
     public bool ShowRewardAdOrShowCrossIfRewardNotReady()
     {
-        Debug.Log("PluginManager: no rewarded ad ready");
-        return false;
+        bool shown = m_rewardReady;
+        m_rewardReady = false;
+        Debug.Log(shown ? "PluginManager: rewarded ad shown" : "PluginManager: no rewarded ad ready");
+        return shown;
+    }
+
+    /// <summary>Test hook: a rewarded ad has loaded, so the next show plays it.</summary>
+    public void SimulateRewardedAdReady()
+    {
+        m_rewardReady = true;
     }
 
     public void QuitGame()

@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
         Messenger.Cleanup();
         BasePageManager.loadedSprite.Clear();
         BasePageManager.loadedTexture2D.Clear();
+        InputUtil.isOnUI = false;
         Console.SetError(m_errors);
         Console.SetOut(m_log);
         SceneManager.sceneLoaded += OnSceneLoaded;
