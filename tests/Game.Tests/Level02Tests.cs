@@ -179,8 +179,10 @@ public class Level02Tests : GameTest
         Scene();
         var wrong = babies[0].PeekId() == 1 ? ui.juice_btn : ui.milk_btn;
         if (wrong == ui.milk_btn) MakeMilk(); else MakeJuice();
+        var rest = wrong.transform.position;
         Drag(wrong, babies[0].GetComponentInChildren<Level02ModelTriggerController>());
         Run(4);
+        Assert.True(Vector3.Distance(rest, wrong.transform.position) < 0.01f);
         Assert.True(babies[0].want_contain.gameObject.activeSelf);
         Assert.DoesNotContain("sound sound/drink", Log);
         Assert.Equal(1, Water(wrong).fillAmount);

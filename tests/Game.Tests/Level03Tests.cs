@@ -16,6 +16,7 @@ public class Level03Tests : GameTest
     // belt spots) and the UI bars with the level's tools.
     void Scene()
     {
+        UnlockManager.instance.SaveMapSceneUnlocked("Level03Scene");
         var canvas = LoadScene("Level03Scene").transform;
         var m = Make<Level03Manager>("Level03Manager");
         m.preLoadTextures = new[] { "Lv3/sofa.png", "Lv3/dilan.png", "Lv3/car_bg.png" }.Select(p => new BasePageManager.Asset { path = p }).ToArray();

@@ -21,6 +21,7 @@ public class Level04Tests : GameTest
     // as the scene wires them, the care tools and the paper, tick, tip, map and shoot buttons).
     static Level Build()
     {
+        UnlockManager.instance.SaveMapSceneUnlocked("Level04Scene");
         Transform canvas = LoadScene("Level04Scene").transform;
         var s = new Level { view = Make<Level04ViewManager>("GameView"), ui = canvas.gameObject.AddComponent<Level04UIController>() };
         Transform room = s.view.transform, bottom = s.ui.bottom_tran = Make<RectTransform>("bottom", canvas);
