@@ -197,39 +197,9 @@ public class HomeSelectTests : GameTest
         Assert.Equal("HomeScene", SceneManager.GetActiveScene().name);
     }
 
-    static BasePageManager.Asset[] Assets(params string[] paths)
-        => paths.Select(p => new BasePageManager.Asset { path = p, type = BasePageManager.AssetType.Sprite }).ToArray();
-
     static T Popup<T>() where T : Component => GameObject.FindGameObjectWithTag("Canvas").GetComponentInChildren<T>();
 
     static void Press(Component c) => c.GetComponent<Button>().onClick.Invoke();
-
-    // HomeScene's manager with its inspector values; inactive until wired, as Awake reads them.
-    static HomeManager MakeHome()
-    {
-        Transform canvas = LoadScene("HomeScene").transform;
-        var go = new GameObject("HomeManager");
-        go.SetActive(false);
-        HomeManager home = go.AddComponent<HomeManager>();
-        home.privacyUrl = "https://example.com/privacy";
-        home.facebookUrl = "https://example.com/facebook";
-        home.preLoadTextures = Assets("Home/title.png", "Home/dengzi.png", "Home/zhuozi.png");
-        home.btnPlay = Make<Image>("btnPlay", canvas).gameObject;
-        home.btnPlay.SetActive(false);
-        home.playTran = home.btnPlay.transform;
-        home.title = Make<Image>("title", canvas).rectTransform;
-        home.bg = Make<SpriteRenderer>("bg");
-        home.chair = Make<SpriteRenderer>("chair");
-        home.desk = Make<SpriteRenderer>("desk");
-        home.shopBtn = Make<RectTransform>("btnShop", canvas);
-        home.upRectTRan = new[] { Make<RectTransform>("btnRate", canvas) };
-        home.fallRectTran = new[] { Make<RectTransform>("btnPrivacy", canvas) };
-        home.moreGameBtn = Make<RectTransform>("btnMore");
-        home.moreGameBtn.gameObject.AddComponent<SpriteRenderer>();
-        Make<SpriteRenderer>("icon", home.moreGameBtn);
-        go.SetActive(true);
-        return home;
-    }
 
     static SelectManager MakeSelect(bool storySeen = true)
     {

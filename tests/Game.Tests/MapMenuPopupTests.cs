@@ -4,13 +4,6 @@ using UnityEngine.UI;
 
 public class MapMenuPopupTests : GameTest
 {
-    // A level scene's page manager: the shared GamePageManager, with nothing of its own to set up.
-    class LevelPage : GamePageManager
-    {
-        protected override void Init() { }
-        protected override void OnLoadingRemoved() { }
-    }
-
     static string Scene => SceneManager.GetActiveScene().name;
 
     static T PopUp<T>() => GameObject.FindGameObjectWithTag("PopUp").GetComponent<T>();

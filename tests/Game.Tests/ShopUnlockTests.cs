@@ -7,12 +7,6 @@ using UnityEngine.UI;
 public class ShopUnlockTests : GameTest
 {
     // A level scene's page manager: these jobs use only GamePageManager's own part, not the level's art.
-    sealed class LevelPage : GamePageManager
-    {
-        protected override void Init() { }
-        protected override void OnLoadingRemoved() { }
-    }
-
     public ShopUnlockTests()
     {
         // The store ids the launch sets.
@@ -64,31 +58,6 @@ public class ShopUnlockTests : GameTest
         return tool;
     }
 
-    static HomeManager MakeHome()
-    {
-        Transform canvas = LoadScene("HomeScene").transform;
-        var go = new GameObject("HomeManager");
-        go.SetActive(false);
-        HomeManager home = go.AddComponent<HomeManager>();
-        home.preLoadTextures = new[] { "title", "dengzi", "zhuozi" }
-            .Select(n => new BasePageManager.Asset { path = "Home/" + n + ".png", type = BasePageManager.AssetType.Sprite }).ToArray();
-        home.btnPlay = Make<Image>("btnPlay", canvas).gameObject;
-        home.playTran = home.btnPlay.transform;
-        home.title = Make<Image>("title", canvas).rectTransform;
-        home.bg = Make<SpriteRenderer>("bg");
-        home.chair = Make<SpriteRenderer>("chair");
-        home.desk = Make<SpriteRenderer>("desk");
-        home.shopBtn = Make<RectTransform>("btnShop", canvas);
-        home.upRectTRan = new[] { Make<RectTransform>("btnRate", canvas) };
-        home.fallRectTran = new RectTransform[0];
-        home.moreGameBtn = Make<RectTransform>("btnMore");
-        home.moreGameBtn.gameObject.AddComponent<SpriteRenderer>();
-        Make<SpriteRenderer>("icon", home.moreGameBtn);
-        go.SetActive(true);
-        Run(3f);
-        return home;
-    }
-
     [Fact]
     public void S4_ShopOpensFromLevelUIAndLevelPopUpWithOwnedItemsGreyed()
     {
@@ -121,6 +90,7 @@ public class ShopUnlockTests : GameTest
     public void S5_FullVersionUnlocksEverythingOnlyWhenPaid()
     {
         HomeManager home = MakeHome();
+        Run(3f);
         home.OnClickShop();
         Run(1.5f);
         IapPopUp shop = Shop();
@@ -202,6 +172,7 @@ public class ShopUnlockTests : GameTest
     public void S8_NoAdsTurnsAdsOffAndRelaysHomeOnlyWhenPaid()
     {
         HomeManager home = MakeHome();
+        Run(3f);
         Assert.Contains("Module: babycare_home (ads shown)", Log);
         Assert.Equal(180, home.upRectTRan[0].anchoredPosition.y, 2);
         home.OnClickShop();
@@ -224,6 +195,7 @@ public class ShopUnlockTests : GameTest
     public void S9_RestoreReappliesWhatTheStoreHoldsAsBought()
     {
         HomeManager home = MakeHome();
+        Run(3f);
         Buy(UnlockManager.all_level);
         Buy(UnlockManager.no_ads);
         Assert.False(UnlockManager.instance.GetUnlockAllLevel() || PluginManager.Instance.IsAdRemovedByIAP);

@@ -5,20 +5,14 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The page that holds these tools in a level scene (its Init/OnLoadingRemoved are the level's own).
-public class ToolPageManager : GamePageManager
-{
-    protected override void Init() { }
-    protected override void OnLoadingRemoved() { }
-}
-
 public class ToolKitTests : GameTest
 {
     // A level scene: its view controller (tools pause its idle expressions) and its page; returns the Canvas.
-    static Transform Level(out ToolPageManager page)
+    static Transform Level(out LevelPage page)
     {
         var canvas = LoadScene("Level01Scene").transform;
         Make<BaseLevelViewController>("GameView");
-        page = Make<ToolPageManager>("GamePageManager");
+        page = Make<LevelPage>("GamePageManager");
         return canvas;
     }
 
