@@ -61,7 +61,7 @@ namespace UnityEngine
                 return t;
             }
             m_components.Add(comp);
-            if (m_asset) FillSerialized(comp);
+            FillSerialized(comp);
             if (comp is MonoBehaviour mb && !m_asset)
             {
                 Player.s_behaviours.Add(mb);

@@ -120,7 +120,7 @@ namespace UnityEngine
             : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                 ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
-        // What Unity's deserializer does for a prefab asset: serializable class, array and list fields are never null.
+        // What Unity's serializer does for every component: serializable class, array, list and string fields are never null.
         internal static void FillSerialized(object target)
         {
             for (var t = target.GetType(); !s_bases.Contains(t); t = t.BaseType)

@@ -37,7 +37,6 @@ public class Level01Tests : GameTest
         var t = Add<T>(name, parent, x, y);
         t.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
         if (sprite) t.gameObject.AddComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
-        if (t is BaseTouchTrigger touch) touch.onBeganTouch = touch.onMoveTouch = touch.onEndTouch = new UnityEvent();
         return t;
     }
 
@@ -62,7 +61,6 @@ public class Level01Tests : GameTest
         b.tub.GetComponent<Lv01ModelTriggerController>().dir = dir;
         t.gameObject.AddComponent<SpriteCollisionTriggerTool>().cols = new[] { b.tub.GetComponent<Collider2D>() };
         t.gameObject.AddComponent<BaseTrigger>();
-        b.c.need_clean_trans = new Transform[0];
         b.c.body = Add<SpriteRenderer>("body", t);
         b.c.neiku = Add<SpriteRenderer>("neiku", t);
         b.c.paopao_controller = Trig<Lv01PaopaoTriggerController>("paopao", t, 0, -0.3f);
@@ -126,8 +124,7 @@ public class Level01Tests : GameTest
         view.right_contain.gameObject.SetActive(false);
         view.chair_cols = new[] { Trig<ChairTriggerController>("chair1", v, -4, 3, false).GetComponent<Collider2D>(),
             Trig<ChairTriggerController>("chair2", v, 4, 3, false).GetComponent<Collider2D>() };
-        foreach (var c in view.chair_cols) (c.GetComponent<ChairTriggerController>().onFirstTrigger = new UnityEvent()).AddListener(ui.OnClickNext);
-        view.scene_col_need_clean = new Collider2D[0];
+        foreach (var c in view.chair_cols) c.GetComponent<ChairTriggerController>().onFirstTrigger.AddListener(ui.OnClickNext);
         var sb = Trig<BubbleTriggerController>("bubble_trigger", v, 1.5f, -3);
         sb.bubble = sb.GetComponent<SpriteRenderer>();
         bubble = sb.transform;

@@ -91,7 +91,6 @@ public class Level03Tests : GameTest
     {
         var c = Make<T>(name, parent);
         c.transform.localPosition = pos;
-        c.onFirstTrigger = new UnityEvent();
         if (c is ChangeSpriteTriggerController s) s.need_change_sprite = c.gameObject.AddComponent<SpriteRenderer>();
         else c.gameObject.AddComponent<SpriteRenderer>();
         return c.gameObject.AddComponent<BoxCollider2D>();

@@ -16,21 +16,13 @@ public class ToolKitTests : GameTest
         return canvas;
     }
 
-    // Scene objects come deserialized: their UnityEvent fields are never null.
-    static T Scene<T>(T c) where T : Component
-    {
-        foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-            if (typeof(UnityEventBase).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null) f.SetValue(c, new UnityEvent());
-        return c;
-    }
-
     // A draggable UI tool: UGUIDrag with its tip (triggerPos), and the tool script.
     static T Tool<T>(string name, Transform canvas, Vector3 pos) where T : Component
     {
         var rt = Make<RectTransform>(name, canvas);
         rt.position = pos;
         rt.gameObject.AddComponent<UGUIDrag>().triggerPos = Make<Transform>("tip", rt);
-        return Scene(rt.gameObject.AddComponent<T>());
+        return rt.gameObject.AddComponent<T>();
     }
 
     static T Sprite<T>(string name, Vector3 pos) where T : Component
@@ -38,7 +30,7 @@ public class ToolKitTests : GameTest
         var go = Make<SpriteRenderer>(name).gameObject;
         go.transform.position = pos;
         go.AddComponent<BoxCollider2D>();
-        return Scene(go.GetComponent<T>() ?? go.AddComponent<T>());
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
     static Vector2 ScreenOf(Vector3 world) => Camera.main.WorldToScreenPoint(world);
@@ -240,7 +232,7 @@ public class ToolKitTests : GameTest
         var canvas = Level(out _);
         var tool = Tool<CollisionTriggerTool>("tool", canvas, new Vector3(0, -3, 0));
         tool.gameObject.AddComponent<BaseTrigger>();
-        var stick = Scene(tool.gameObject.AddComponent<WaxStickController>());
+        var stick = tool.gameObject.AddComponent<WaxStickController>();
         stick.wax = Make<Image>("wax", tool.transform);
         int waxed = 0;
         stick.on_show_wax_event.AddListener(() => waxed++);
@@ -292,7 +284,7 @@ public class ToolKitTests : GameTest
         int healed = 0;
         heal.m_onAllTrigger.AddListener(() => healed++);
         var knob = Make<UGUIRotate>("knob", canvas);
-        var temperature = Scene(Make<TemperatureController>("temperature"));
+        var temperature = Make<TemperatureController>("temperature");
         temperature.rotate_controller = knob;
         int turns = 0, turnEnds = 0;
         temperature.OnRotateEvent.AddListener(() => turns++);
