@@ -37,7 +37,9 @@ public class HomeSelectTests : GameTest
         HomeManager home = MakeHome();
         Run(3f);
         home.OnClickPlay();
-        Run(1.1f);
+        Run(0.95f);
+        Assert.False(Loading.current); // Helper.DelayCall's sequence waits its full second
+        Run(0.1f);
         Assert.Equal("Loading(Clone)", Loading.current.name);
         Assert.Equal("HomeScene", SceneManager.GetActiveScene().name);
         Run(3f);
