@@ -6,14 +6,14 @@ using UnityEngine.UI;
 // and no error logged by the game while the test runs.
 public abstract class GameTest : IDisposable
 {
-    protected readonly string PrefsFolder = Directory.CreateTempSubdirectory("game-test").FullName;
+    readonly string m_prefsFolder = Directory.CreateTempSubdirectory("game-test").FullName;
     readonly StringWriter m_errors = new StringWriter();
     readonly StringWriter m_log = new StringWriter();
     readonly TextWriter m_out = Console.Out, m_err = Console.Error;
 
     protected GameTest()
     {
-        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", PrefsFolder);
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", m_prefsFolder);
         Player.Clear();
         Messenger.Cleanup();
         BasePageManager.loadedSprite.Clear();
@@ -26,9 +26,6 @@ public abstract class GameTest : IDisposable
 
     // What the game printed with Debug.Log (modules entered, sounds played, ...).
     protected string Log => m_log.ToString();
-
-    // Set by a test that expects the game to log an error.
-    protected bool ErrorsExpected;
 
     // Loads an empty scene; each scene gets the camera and the tagged Canvas that every scene file holds.
     protected static GameObject LoadScene(string name)
@@ -101,7 +98,7 @@ public abstract class GameTest : IDisposable
         Console.SetOut(m_out);
         Console.SetError(m_err);
         Player.Clear();
-        Directory.Delete(PrefsFolder, true);
-        if (!ErrorsExpected) Assert.True(m_errors.ToString() == "", m_errors.ToString());
+        Directory.Delete(m_prefsFolder, true);
+        Assert.True(m_errors.ToString() == "", m_errors.ToString());
     }
 }

@@ -41,7 +41,7 @@ public class MapMenuPopupTests : GameTest
     }
 
     [Fact]
-    public void S21_LevelPopUpRestartsTheLevelOpensTheShopAndNextGoesToTheMap()
+    public void S21_LevelPopUpRestartsTheLevelAndNextGoesToTheMap()
     {
         var canvas = LoadScene("Level01Scene");
         Make<LevelPage>("LevelManager").gameObject.tag = "LevelManager";
@@ -60,14 +60,9 @@ public class MapMenuPopupTests : GameTest
         Assert.False(pop);
         Assert.False(used.enabled);
 
+        // Its store button is S4's path (ShopUnlockTests).
         pop = BasePopUp.Show<LevelPopUp>("LevelPopUp");
         Run(3);
-        Click(pop, "container/store");
-        Run(2.5f);
-        Assert.False(pop);
-        Click(GameObject.FindGameObjectWithTag("IapPopUp").GetComponent<IapPopUp>(), "container/btnClose");
-        Run(5);
-        pop = PopUp<LevelPopUp>();
         Click(pop, "container/next");
         Run(1.5f);
         Assert.False(pop);

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 public class ShopUnlockTests : GameTest
 {
-    // A level scene's page manager: these jobs use only GamePageManager's own part, not the level's art.
     public ShopUnlockTests()
     {
         // The store ids the launch sets.

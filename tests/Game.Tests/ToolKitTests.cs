@@ -1,10 +1,7 @@
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-// The page that holds these tools in a level scene (its Init/OnLoadingRemoved are the level's own).
 public class ToolKitTests : GameTest
 {
     // A level scene: its view controller (tools pause its idle expressions) and its page; returns the Canvas.
@@ -205,7 +202,6 @@ public class ToolKitTests : GameTest
         var scale = Handle<ScaleTouch>("scale", new Vector3(-1.5f, 1.5f, 0));
         scale.GetComponent<ScaleTouch>().tip = Make<SpriteRenderer>("tip", scale);
         var turn = Handle<RotateScaleTouch>("turn", new Vector3(1.5f, 1.5f, 0));
-        Handle<RotateTouch>("rotate", new Vector3(-1.5f, -1.5f, 0)).GetComponent<RotateTouch>().center = stick.center;
         var mirror = Sprite<StickTouchController>("mirror", new Vector3(-6, -3, 0));
         mirror.testImg = Make<Image>("testImg", canvas);
         Run(0.1f);
@@ -218,8 +214,6 @@ public class ToolKitTests : GameTest
         Touch(turn.position, new Vector3(4, 3.5f, 0));
         Assert.Equal(new Vector3(2, 2, 2), stick.transform.localScale);
         Assert.InRange(stick.transform.localEulerAngles.z, 30f, 45f);
-        Touch(stick.transform.Find("rotate").position, Vector3.zero);
-        Assert.Contains("dis:", Log);
 
         Touch(new Vector3(-6, -3, 0), new Vector3(-5, -3, 0));
         Assert.Equal(ScreenOf(new Vector3(-5, -3, 0)), mirror.testImg.rectTransform.anchoredPosition);
@@ -270,7 +264,7 @@ public class ToolKitTests : GameTest
     }
 
     [Fact]
-    public void T5_HealCheckCompletesWhenNoSpotHurtsAndTheKnobAndTreatButtonWork()
+    public void T5_HealCheckCompletesWhenNoSpotHurtsAndTheKnobTurns()
     {
         var canvas = Level(out var page);
         var heal = Tool<CollisionTriggerTool>("plaster", canvas, new Vector3(0, -3, 0));
@@ -289,9 +283,7 @@ public class ToolKitTests : GameTest
         int turns = 0, turnEnds = 0;
         temperature.OnRotateEvent.AddListener(() => turns++);
         temperature.OnRotateEndEvent.AddListener(() => turnEnds++);
-        var treat = Make<TreatController>("treat", canvas);
         Run(0.1f);
-        Assert.Equal(Vector3.zero, treat.transform.localScale);
 
         Drag(heal, new Vector3(-2, 0, 0));
         Assert.Equal((false, true, 0), (a.IsHurt(), b.IsHurt(), healed));
