@@ -15,8 +15,7 @@ public class ChangeSpriteTriggerController : BaseTriggerController
         {
             return;
         }
-        Texture2D tex = img.sprite.texture;
-        need_change_sprite.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        need_change_sprite.sprite = Helper.TextureToSprite(img.sprite.texture);
         isFinish = true;
     }
 }

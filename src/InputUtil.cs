@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
@@ -13,5 +14,14 @@ public static class InputUtil
     public static bool CheckMouseOnUI()
     {
         return isOnUI || (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject());
+    }
+
+    /// <summary>
+    /// The camera that sees a UI element: its canvas's camera, else the main camera.
+    /// </summary>
+    public static Camera GetEventCamera(Component ui)
+    {
+        Canvas canvas = ui.GetComponentInParent<Canvas>();
+        return canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
     }
 }

@@ -90,8 +90,7 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     float PointerX(Vector2 screenPos)
     {
-        Canvas canvas = GetComponentInParent<Canvas>();
-        Camera cam = canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
+        Camera cam = InputUtil.GetEventCamera(this);
         Vector3 world;
         RectTransformUtility.ScreenPointToWorldPointInRectangle(content, screenPos, cam, out world);
         return content.parent.InverseTransformPoint(world).x;

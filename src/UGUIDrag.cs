@@ -112,7 +112,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         {
             if (dragTarget.parent != dragParent)
             {
-                SetParentKeepWorld(dragParent);
+                dragTarget.SetParent(dragParent);
             }
             dragTarget.SetAsLastSibling();
         }
@@ -237,22 +237,14 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     {
         if (m_originParent != null && dragTarget.parent != m_originParent)
         {
-            SetParentKeepWorld(m_originParent);
+            dragTarget.SetParent(m_originParent);
             dragTarget.SetSiblingIndex(m_originIndex);
         }
     }
 
-    void SetParentKeepWorld(Transform parent)
-    {
-        Vector3 pos = dragTarget.position;
-        dragTarget.SetParent(parent);
-        dragTarget.position = pos;
-    }
-
     Vector3 PointerToWorld(Vector2 screenPos)
     {
-        Canvas canvas = GetComponentInParent<Canvas>();
-        Camera cam = canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
+        Camera cam = InputUtil.GetEventCamera(this);
         Vector3 world;
         RectTransformUtility.ScreenPointToWorldPointInRectangle(dragTarget as RectTransform, screenPos, cam, out world);
         return world;

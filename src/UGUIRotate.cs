@@ -72,8 +72,7 @@ public class UGUIRotate : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
     float PointerAngle(Vector2 screenPos)
     {
-        Canvas canvas = GetComponentInParent<Canvas>();
-        Camera cam = canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
+        Camera cam = InputUtil.GetEventCamera(this);
         Vector2 dir = screenPos - RectTransformUtility.WorldToScreenPoint(cam, transform.position);
         return Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
     }

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
     public class AndroidJavaObject
     {
-        public T GetStatic<T>(string fieldName) => default(T);
+        public T GetStatic<T>(string fieldName) => throw new System.PlatformNotSupportedException("Java objects exist only on Android.");
     }
 }

@@ -32,6 +32,24 @@ public class HomeSelectTests : GameTest
     }
 
     [Fact]
+    public void S2_FullScreenAdFreezesThePageUntilItCloses()
+    {
+        HomeManager home = MakeHome();
+        Run(3f);
+        PluginManager.Instance.SimulateAdShown(AdType.REWARD);
+        Assert.Equal(1f, Time.timeScale);
+        PluginManager.Instance.SimulateAdShown(AdType.FULL);
+        home.OnClickPlay();
+        Run(2f);
+        Assert.False(Loading.current);
+        PluginManager.Instance.SimulateAdRemoved(AdType.REWARD);
+        Assert.Equal(0f, Time.timeScale);
+        PluginManager.Instance.SimulateAdRemoved(AdType.FULL);
+        Run(1.1f);
+        Assert.True(Loading.current);
+    }
+
+    [Fact]
     public void S3_PlayShowsLoadingThenSelectScene()
     {
         HomeManager home = MakeHome();
