@@ -92,6 +92,18 @@ public abstract class GameTest : IDisposable
 
     protected static void Run(float seconds) => Player.Run(seconds);
 
+    // A press at a world point, held, moved to another, held, released: what Input reports to sprite input.
+    protected static void PointerDrag(Vector3 from, Vector3 to)
+    {
+        Vector2 a = Camera.main.WorldToScreenPoint(from), b = Camera.main.WorldToScreenPoint(to);
+        Player.SetPointer(a, true);
+        Run(0.1f);
+        Player.SetPointer(b, true);
+        Run(0.5f);
+        Player.SetPointer(b, false);
+        Run(0.1f);
+    }
+
     public virtual void Dispose()
     {
         SceneManager.sceneLoaded -= OnSceneLoaded;

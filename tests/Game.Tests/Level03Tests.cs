@@ -123,16 +123,6 @@ public class Level03Tests : GameTest
         foreach (var h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(e);
     }
 
-    // Drags a scene sprite with the pointer.
-    static void PointerDrag(Component from, Component to)
-    {
-        Player.SetPointer(Pos(from), true);
-        Run(0.1f);
-        Player.SetPointer(Pos(to), true);
-        Run(0.5f);
-        Player.SetPointer(Pos(to), false);
-        Run(0.1f);
-    }
 
     void Tick() => ui.sec_bar_btn.OnPointerClick(new PointerEventData(EventSystem.current));
 
@@ -206,12 +196,12 @@ public class Level03Tests : GameTest
         ui.OnClickChairGou();
         ui.OnClickChairGou();
         Run(1f);
-        PointerDrag(babies[0], seats[0]);
+        PointerDrag(babies[0].transform.position, seats[0].transform.position);
         Run(1.5f);
         Assert.Equal(seats[0].transform.position, babies[0].transform.position);
         Assert.Equal(0.5f, babies[0].transform.localScale.x, 3);
         Assert.Equal(0.89f, babies[1].transform.localPosition.x, 2);
-        PointerDrag(babies[1], seats[1]);
+        PointerDrag(babies[1].transform.position, seats[1].transform.position);
         Run(1f);
         Assert.Equal(seats[1].transform.position, babies[1].transform.position);
         Assert.True(ui.tip.gameObject.activeSelf);

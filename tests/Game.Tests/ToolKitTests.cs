@@ -45,17 +45,6 @@ public class ToolKitTests : GameTest
         Run(0.5f);
     }
 
-    // A press at from, held, moved to to, held, released: what Input reports to the sprite input.
-    static void Touch(Vector3 from, Vector3 to)
-    {
-        Player.SetPointer(ScreenOf(from), true);
-        Run(0.05f);
-        Player.SetPointer(ScreenOf(to), true);
-        Run(0.5f);
-        Player.SetPointer(ScreenOf(to), false);
-        Run(0.05f);
-    }
-
     static ScribbleCheckData Grid(params float[] xs)
     {
         var data = new ScribbleCheckData { gridSize = new Vector2(30, 30) };
@@ -152,7 +141,7 @@ public class ToolKitTests : GameTest
         Assert.Equal((true, 2, false), (face.strokes[0].isErase, face.strokes[0].points.Count, face.strokes[1].isErase));
         Assert.Null(GameObject.Find("temp paint canvas"));
 
-        Touch(new Vector3(-2, 2, 0), new Vector3(2, 2, 0));
+        PointerDrag(new Vector3(-2, 2, 0), new Vector3(2, 2, 0));
         Assert.Single(paper.strokes);
         Assert.Equal((Vector3)ScreenOf(new Vector3(2, 2, 0)), paper.strokes[0].points[^1]);
     }
@@ -167,11 +156,11 @@ public class ToolKitTests : GameTest
         var jar = paster.gameObject.AddComponent<StickSpriteController>();
         Run(0.1f);
 
-        Touch(new Vector3(-3, 0, 0), new Vector3(-1, 1, 0));
+        PointerDrag(new Vector3(-3, 0, 0), new Vector3(-1, 1, 0));
         Assert.Equal(PasterController.DragType.Move, paster.dragType);
         Assert.True(Vector3.Distance(new Vector3(-1, 1, 0), paster.transform.position) < 0.01f);
 
-        Touch(new Vector3(-0.1f, 1, 0), new Vector3(-1, 2.2f, 0));
+        PointerDrag(new Vector3(-0.1f, 1, 0), new Vector3(-1, 2.2f, 0));
         Assert.Equal(PasterController.DragType.RotateScale, paster.dragType);
         Assert.True(Vector3.Distance(new Vector3(-1, 1, 0), paster.transform.position) < 0.01f);
         Assert.InRange(paster.transform.localEulerAngles.z, 1f, 90f);
@@ -206,16 +195,16 @@ public class ToolKitTests : GameTest
         mirror.testImg = Make<Image>("testImg", canvas);
         Run(0.1f);
 
-        Touch(move.position, new Vector3(2, 1, 0));
+        PointerDrag(move.position, new Vector3(2, 1, 0));
         Assert.True(Vector3.Distance(new Vector3(2, 1, 1), stick.transform.position) < 0.001f);
-        Touch(scale.position, scale.position + new Vector3(0.5f, 0, 0));
+        PointerDrag(scale.position, scale.position + new Vector3(0.5f, 0, 0));
         Assert.True(Vector3.Distance(new Vector3(1.5f, 1.5f, 1), stick.transform.localScale) < 0.001f);
         Assert.False(scale.GetComponent<ScaleTouch>().tip.enabled);
-        Touch(turn.position, new Vector3(4, 3.5f, 0));
+        PointerDrag(turn.position, new Vector3(4, 3.5f, 0));
         Assert.Equal(new Vector3(2, 2, 2), stick.transform.localScale);
         Assert.InRange(stick.transform.localEulerAngles.z, 30f, 45f);
 
-        Touch(new Vector3(-6, -3, 0), new Vector3(-5, -3, 0));
+        PointerDrag(new Vector3(-6, -3, 0), new Vector3(-5, -3, 0));
         Assert.Equal(ScreenOf(new Vector3(-5, -3, 0)), mirror.testImg.rectTransform.anchoredPosition);
         Assert.False(mirror);
     }
