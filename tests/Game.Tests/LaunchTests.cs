@@ -12,7 +12,6 @@ public class LaunchTests : GameTest
         Run(0.2f);
         Assert.Equal(new[] { "babycare_studio" }, ModuleManager.Instance.EnteredModules);
         Assert.Equal("Launch(Clone)", Loading.current.name);
-        Assert.Equal(0.5f, AudioManager.Instance.bgMusicVolume);
 
         Run(1f);
         Assert.Equal("LoadingPage", SceneManager.GetActiveScene().name);

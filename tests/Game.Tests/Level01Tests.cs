@@ -184,19 +184,6 @@ public class Level01Tests : GameTest
 
     static Vector3 Screen(Transform t) => Camera.main.WorldToScreenPoint(t.position);
 
-    // What the event system hands a UGUIDrag for a drag from where it lies over each target in turn.
-    static void Drag(UGUIDrag d, params Transform[] over)
-    {
-        var e = new PointerEventData(EventSystem.current) { position = Screen(d.transform) };
-        d.OnBeginDrag(e);
-        foreach (var t in over)
-        {
-            e.position = Screen(t);
-            d.OnDrag(e);
-        }
-        d.OnEndDrag(e);
-    }
-
     // A finger pressed on a sprite, moved a frame at a time towards `to`, held there, then lifted.
     static void Touch(Transform from, Vector3 to)
     {
@@ -368,15 +355,15 @@ public class Level01Tests : GameTest
             Assert.Equal(b.c, view.NowModelController);
             Assert.Equal(8.38f, b.c.transform.localPosition.x, 2);
             Assert.Equal(7.5f, Camera.main.transform.position.x, 2);
-            Drag(ui.towel.GetComponent<UGUIDrag>(), b.water);
+            Drag(ui.towel, b.water);
             Run(0.5f);
-            Drag(ui.bb_oil.GetComponent<UGUIDrag>(), b.oil);
+            Drag(ui.bb_oil, b.oil);
             Run(3.5f);
             Rub(b.oilTouch);
             Run(3f);
-            Drag(ui.power.GetComponent<UGUIDrag>());
+            Drag(ui.power);
             Run(0.5f);
-            Drag(ui.nappy_tool.GetComponent<UGUIDrag>(), b.nappy);
+            Drag(ui.nappy_tool, b.nappy);
             Run(1.5f);
             Click(Button("container/btnClose"));
             Run(5.5f);

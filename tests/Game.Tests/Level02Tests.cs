@@ -7,84 +7,19 @@ public class Level02Tests : GameTest
     Level02UIController ui;
     readonly Level02ModelController[] babies = new Level02ModelController[2];
 
-    // Plays Level02Scene's part: the manager, the two babies with their triggers and the tool tray; runs until the first wish shows.
+    // Plays Level02Scene's part and runs until the first wish shows.
     void Scene()
     {
-        var canvas = LoadScene("Level02Scene").transform;
-        var m = Make<Level02Manager>("Level02Manager");
-        m.preLoadTextures = new[] { new BasePageManager.Asset { path = "bg/lv02_bg.png" }, new BasePageManager.Asset { path = "bg/lv02_desk.png" } };
-        m.bg = Make<SpriteRenderer>("bg");
-        m.desk = Make<SpriteRenderer>("desk");
-        var view = m.viewController = Make<Level02ViewController>("view");
-        view.desk_tran = m.desk.transform;
-        var targets = new Collider2D[2];
-        for (int i = 0; i < 2; i++)
-        {
-            var b = babies[i] = Make<Level02ModelController>("baby" + i);
-            b.model_id = i;
-            b.transform.position = new Vector3(8 * (2 * i - 1), 0, 0);
-            b.face_thing = Make<SpriteRenderer>("face_thing", b.transform);
-            b.want_contain = Make<Transform>("want", b.transform);
-            Make<SpriteRenderer>("frame", b.want_contain);
-            b.want_contain.gameObject.SetActive(false);
-            var t = Make<Level02ModelTriggerController>("trigger", b.transform);
-            t.controller = b;
-            t.dir = (Level02ModelTriggerController.BabyDir)i;
-            targets[i] = t.gameObject.AddComponent<BoxCollider2D>();
-            if (i == 0) { view.left_model = b; view.controller_left = t; } else { view.right_model = b; view.controller_right = t; }
-        }
-        ui = m.uiController = Make<Level02UIController>("ui", canvas);
-        ui.tool_contain = Make<RectTransform>("tools", canvas);
-        ui.shoot_btn = Make<RectTransform>("shoot", canvas);
-        ui.map_btn = Make<RectTransform>("map", canvas);
-        ui.btn_gou = Make<RectTransform>("gou", canvas);
-        ui.btn_gou.localScale = Vector3.zero;
-        ui.left_bar = Make<Image>("bar", Make<RectTransform>("left_bar", canvas));
-        ui.right_bar = Make<Image>("bar", Make<RectTransform>("right_bar", canvas));
-        ui.hu_btn = Make<Image>("hu", ui.tool_contain).gameObject.AddComponent<Button>();
-        ui.hu_btn.gameObject.AddComponent<BoxCollider2D>();
-        ui.hu_btn.gameObject.AddComponent<HuTriggerController>();
-        ui.finish_hu = Make<Image>("finish", ui.hu_btn.transform);
-        ui.hu_btn.onClick.AddListener(ui.OnClickHuBottle);
-        ui.milk_btn = Tool("milk_tool", -300, targets);
-        ui.milk_btn.onClick.AddListener(ui.OnClickMilkBottle);
-        ui.juice_btn = Tool("juice_tool", -150, targets);
-        ui.juice_btn.onClick.AddListener(ui.OnClickJuiceBottle);
-        ui.spoon_btn = Tool("hu_tool", 150, ui.hu_btn.GetComponent<Collider2D>(), targets[0], targets[1]);
-        ui.spoon_btn.gameObject.AddComponent<Level02SpoonController>().spoon_hu = Water(ui.spoon_btn);
-        ui.milk_water = Water(ui.milk_btn);
-        ui.juice_water = Water(ui.juice_btn);
+        var m = Level02();
+        ui = m.uiController;
+        babies[0] = m.viewController.left_model;
+        babies[1] = m.viewController.right_model;
         Run(3);
     }
-
-    Button Tool(string name, float x, params Collider2D[] targets)
-    {
-        var img = Make<Image>(name, ui.tool_contain);
-        img.rectTransform.anchoredPosition = new Vector2(x, 0);
-        img.gameObject.AddComponent<UITouchScale>();
-        img.gameObject.AddComponent<UGUIDrag>().enabled = false;
-        img.gameObject.AddComponent<CollisionTriggerTool>().colliders = targets;
-        img.gameObject.AddComponent<BaseTrigger>();
-        Make<Image>("water", img.transform).fillAmount = 0;
-        return img.gameObject.AddComponent<Button>();
-    }
-
-    static Image Water(Component tool) => tool.transform.Find("water").GetComponent<Image>();
 
     static PointerEventData At(Component c) => new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(c.transform.position) };
 
     static void Tap(Button b) => b.OnPointerClick(At(b));
-
-    // Drags a tool from where it lies onto a target, moving `moves` times there, holds it, and lets go.
-    static void Drag(Component tool, Component target, int moves = 1, float hold = 0.1f)
-    {
-        var drag = tool.GetComponent<UGUIDrag>();
-        drag.OnBeginDrag(At(tool));
-        var e = At(target);
-        for (int i = 0; i < moves; i++) drag.OnDrag(e);
-        Run(hold);
-        drag.OnEndDrag(e);
-    }
 
     void MakeMilk()
     {
@@ -100,7 +35,7 @@ public class Level02Tests : GameTest
         Run(1);
         Drag(c.spoon, bottle);
         Run(5);
-        Drag(c, c, 101);
+        Drag(c, 0, Enumerable.Repeat(c.transform.position, 101).ToArray());
         Run(3);
     }
 
@@ -132,7 +67,7 @@ public class Level02Tests : GameTest
         Run(14);
         Drag(p.knife_tool, p.cut_contain.GetChild(1));
         Run(14.5f);
-        Drag(p.jiaoban_tool, p.wan_tran, 1, 10.5f);
+        Drag(p.jiaoban_tool, 10.5f, p.wan_tran.position);
         Run(4);
         var door = p.close_wave_door.GetComponent<Button>();
         Tap(door);

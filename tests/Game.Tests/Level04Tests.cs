@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -107,24 +106,12 @@ public class Level04Tests : GameTest
         return tool;
     }
 
-    // What the event system sends a dragged object: begin at its place, one move onto the target, release.
-    static void Drag(Component tool, Vector3 to)
-    {
-        var ev = new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(tool.transform.position) };
-        ev.pressPosition = ev.position;
-        foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(ev);
-        ev.position = Camera.main.WorldToScreenPoint(to);
-        ev.dragging = true;
-        foreach (var h in tool.GetComponents<IDragHandler>()) h.OnDrag(ev);
-        foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(ev);
-    }
-
     // Drops the pieces of the open puzzle pop-up (all, or the first few) onto their slots.
     static void Solve(int pieces = 9)
     {
         var popUp = GameObject.FindGameObjectWithTag("PopUp").GetComponent<PinTuPopUp>();
         foreach (var piece in popUp.tool_contain.GetComponentsInChildren<CollisionTriggerTool>().Take(pieces))
-            Drag(piece, piece.colliders[0].transform.position);
+            Drag(piece, piece.colliders[0]);
     }
 
     static string Face(Level04ModelController baby) => baby.GetComponentInChildren<Animator>().currentState;
@@ -136,7 +123,7 @@ public class Level04Tests : GameTest
         Run(3f);
         Assert.Contains("vo/level04/4_1", Log);
 
-        Drag(s.ui.bed_tool, s.bedArea.position);
+        Drag(s.ui.bed_tool, 0, s.bedArea.position);
         Run(1.5f);
         Assert.NotNull(GameObject.Find("BedPopUp(Clone)"));
         Solve(1);
@@ -149,11 +136,11 @@ public class Level04Tests : GameTest
         Assert.Equal(0f, s.view.bed_contain_tran.localPosition.x, 3);
         Assert.Equal(new[] { "11", "11" }, new[] { Face(s.left), Face(s.right) });
 
-        Drag(s.ui.beizi_tool, s.view.bed_contain_tran.position);
+        Drag(s.ui.beizi_tool, 0, s.view.bed_contain_tran.position);
         Run(3f);
         Assert.True(s.ui.bell_tool.gameObject.activeSelf);
 
-        Drag(s.ui.bell_tool, s.view.bed_contain_tran.position);
+        Drag(s.ui.bell_tool, 0, s.view.bed_contain_tran.position);
         Run(1.5f);
         Assert.NotNull(GameObject.Find("BellPopUp(Clone)"));
         Solve();
@@ -170,8 +157,8 @@ public class Level04Tests : GameTest
         Run(1f);
         s.view.ShowBell();
         Run(11f);
-        Drag(s.paper, s.left.milk.transform.position);
-        Drag(s.paper, s.right.milk.transform.position);
+        Drag(s.paper, 0, s.left.milk.transform.position);
+        Drag(s.paper, 0, s.right.milk.transform.position);
         Run(1f);
         Assert.Equal(0f, s.left.milk.color.a + s.right.milk.color.a, 3);
         Assert.False(s.ui.tip.gameObject.activeSelf);
@@ -182,7 +169,7 @@ public class Level04Tests : GameTest
             {
                 if (!baby.IsThinkBubbleBig()) continue;
                 int wish = baby.GetNeedId();
-                Drag(s.ui.allColTriggerTools[wish - 1], Spot(baby, wish).transform.position);
+                Drag(s.ui.allColTriggerTools[wish - 1], Spot(baby, wish));
                 if (wish == 5)
                 {
                     Run(1.5f);

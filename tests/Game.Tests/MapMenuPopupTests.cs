@@ -20,8 +20,7 @@ public class MapMenuPopupTests : GameTest
         Run(3);
         Assert.Equal("SelectScene", Scene);
 
-        LoadScene("Level02Scene");
-        Make<LevelPage>("LevelManager");
+        Level02();
         var map = Make<MapBtnController>("map_btn");
         Run(1);
         map.OnClickMap();
@@ -43,17 +42,15 @@ public class MapMenuPopupTests : GameTest
     [Fact]
     public void S21_LevelPopUpRestartsTheLevelAndNextGoesToTheMap()
     {
-        var canvas = LoadScene("Level01Scene");
-        Make<LevelPage>("LevelManager").gameObject.tag = "LevelManager";
-        var ui = canvas.AddComponent<BaseLevelUIController>();
-        var used = Make<Image>("used", canvas.transform);
-        ui.all_tools = ui.needResetActiveTools = new GameObject[0];
-        ui.needResetHideTools = new[] { used.gameObject };
+        var level = Level03();
+        level.gameObject.tag = "LevelManager";
+        var used = Make<Image>("used", Canvas);
+        level.uiController.needResetHideTools = new[] { used.gameObject };
         Run(0.5f);
 
         var pop = BasePopUp.Show<LevelPopUp>("LevelPopUp"); // no game code opens it; the test plays the level end
         Run(3);
-        Assert.Same(pop.loadedSprite["comm/level/1.png"], pop.title.sprite);
+        Assert.Same(pop.loadedSprite["comm/level/3.png"], pop.title.sprite);
         Assert.Same(pop.loadedSprite["comm/level/next.png"], pop.levelBtn.sprite);
         Click(pop, "container/again");
         Run(2);

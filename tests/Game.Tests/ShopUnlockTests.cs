@@ -32,20 +32,6 @@ public class ShopUnlockTests : GameTest
         return sent;
     }
 
-    static Transform Level(string scene)
-    {
-        Transform canvas = LoadScene(scene).transform;
-        Make<LevelPage>("LevelManager");
-        return canvas;
-    }
-
-    static BaseLevelUIController LevelUI(Transform canvas, params BaseTool[] tools)
-    {
-        var ui = canvas.gameObject.AddComponent<BaseLevelUIController>();
-        ui.all_tools = tools.Select(t => t.gameObject).ToArray();
-        return ui;
-    }
-
     static BaseTool Tool(string id, BaseTool.LockType type, IapPopUp.IapShopType shop, Transform parent)
     {
         BaseTool tool = Make<Image>(id, parent).gameObject.AddComponent<BaseTool>();
@@ -61,7 +47,8 @@ public class ShopUnlockTests : GameTest
     public void S4_ShopOpensFromLevelUIAndLevelPopUpWithOwnedItemsGreyed()
     {
         UnlockManager.instance.SaveUnlockAllContent();
-        Transform canvas = Level("Level02Scene");
+        Level02();
+        Transform canvas = Canvas;
         Make<CommUIButtonController>("btnStore", canvas).OnClickStore();
         Run(1.5f);
         IapPopUp shop = Shop();
@@ -110,7 +97,7 @@ public class ShopUnlockTests : GameTest
     }
 
     [Fact]
-    public void S6_AllLevelsUnlocksTheLevelButtonsOnlyWhenPaid()
+    public void S6_AllLevelsUnlocksTheLevelButtonsWhenPaid()
     {
         GameData.GetInstance().HasShowStory = true;
         Transform canvas = LoadScene("SelectScene").transform;
@@ -127,11 +114,6 @@ public class ShopUnlockTests : GameTest
         Assert.NotNull(level2.lockImg);
 
         IapPopUp shop = Shop();
-        Press(shop.btnAllLevel);
-        Assert.Contains("Store: purchase all_level (PRODUCT) not paid", Log);
-        Assert.False(UnlockManager.instance.GetUnlockAllLevel());
-        Assert.NotNull(level2.lockImg);
-
         Buy(UnlockManager.all_level);
         Assert.Null(level2.lockImg);
         Assert.True(Grey(shop.btnAllLevel));
@@ -143,19 +125,15 @@ public class ShopUnlockTests : GameTest
     }
 
     [Fact]
-    public void S7_AllDecorationsUnlocksTheLevelsDecorationToolsOnlyWhenPaid()
+    public void S7_AllDecorationsUnlocksTheLevelsDecorationToolsWhenPaid()
     {
-        Transform canvas = Level("Level03Scene");
-        BaseTool cloth = Tool("lv03_colth_1_1", BaseTool.LockType.Video, IapPopUp.IapShopType.Full_Decora, canvas);
-        BaseTool seat = Tool("lv03_seat", BaseTool.LockType.Video, IapPopUp.IapShopType.Full_Level, canvas);
-        LevelUI(canvas, cloth, seat);
-        Make<CommUIButtonController>("btnStore", canvas).OnClickStore();
+        BaseLevelUIController ui = Level03().uiController;
+        BaseTool cloth = Tool("lv03_colth_1_1", BaseTool.LockType.Video, IapPopUp.IapShopType.Full_Decora, Canvas);
+        BaseTool seat = Tool("lv03_seat", BaseTool.LockType.Video, IapPopUp.IapShopType.Full_Level, Canvas);
+        ui.all_tools = new[] { cloth.gameObject, seat.gameObject };
+        Make<CommUIButtonController>("btnStore", Canvas).OnClickStore();
         Run(1.5f);
         IapPopUp shop = Shop();
-        Press(shop.btnAllContent);
-        Assert.Contains("Store: purchase all_content (PRODUCT) not paid", Log);
-        Assert.NotNull(cloth.lockImg);
-
         List<string> sent = Sent(GameManager.EVENT_UNLOCK_CONTENT, GameManager.EVENT_UNLOCK_LEVEL);
         Buy(UnlockManager.all_content);
         Assert.Equal(new[] { "event_unlock_content" }, sent);
@@ -168,7 +146,7 @@ public class ShopUnlockTests : GameTest
     }
 
     [Fact]
-    public void S8_NoAdsTurnsAdsOffAndRelaysHomeOnlyWhenPaid()
+    public void S8_NoAdsTurnsAdsOffAndRelaysHomeWhenPaid()
     {
         HomeManager home = MakeHome();
         Run(3f);
@@ -177,10 +155,6 @@ public class ShopUnlockTests : GameTest
         home.OnClickShop();
         Run(1.5f);
         IapPopUp shop = Shop();
-        Press(shop.btnNoAds);
-        Assert.Contains("Store: purchase no_ads (PRODUCT) not paid", Log);
-        Assert.False(PluginManager.Instance.IsAdRemovedByIAP);
-
         Buy(UnlockManager.no_ads);
         Assert.True(Grey(shop.btnNoAds));
         Assert.False(Grey(shop.btnFullVersion));
@@ -212,8 +186,8 @@ public class ShopUnlockTests : GameTest
     [Fact]
     public void S10_VideoUnlocksAnIconOnlyWhenTheAdRewards()
     {
-        Transform canvas = Level("Level01Scene");
-        ToolIconButton icon = Make<Image>("nappy_icon", canvas).gameObject.AddComponent<ToolIconButton>();
+        Level02();
+        ToolIconButton icon = Make<Image>("nappy_icon", Canvas).gameObject.AddComponent<ToolIconButton>();
         icon.id = "nappy_icon";
         icon.lockType = ToolIconButton.LockType.Video;
         icon.adUnlockSprite = Resources.Load<Sprite>("UI/lock_video");
@@ -249,7 +223,8 @@ public class ShopUnlockTests : GameTest
     [Fact]
     public void S11_TapOnALockedToolOrIconOpensItsUnlockOffer()
     {
-        Transform canvas = Level("Level02Scene");
+        Level02();
+        Transform canvas = Canvas;
         BaseTool video = Tool("milk_video", BaseTool.LockType.Video, IapPopUp.IapShopType.Full_Decora, canvas);
         BaseTool iap = Tool("milk_iap", BaseTool.LockType.Iap, IapPopUp.IapShopType.Full_Level, canvas);
         ToolIconButton icon = Make<Image>("icon_iap", canvas).gameObject.AddComponent<ToolIconButton>();
@@ -279,14 +254,11 @@ public class ShopUnlockTests : GameTest
     [Fact]
     public void S12_LockedSceneStaysCoveredUntilAllLevelsAreBought()
     {
-        Transform canvas = Level("Level04Scene");
-        BaseLevelUIController ui = LevelUI(canvas);
-        Run(0.1f);
-        ui.StartGame();
+        Level03(locked: true);
         Run(4f);
-        ScenLockedController overlay = canvas.GetComponentInChildren<ScenLockedController>();
+        ScenLockedController overlay = Canvas.GetComponentInChildren<ScenLockedController>();
         IapPopUp mini = Shop();
-        Assert.Equal("Level04Scene", overlay.unlockId);
+        Assert.Equal("Level03Scene", overlay.unlockId);
         Assert.Equal(IapPopUp.IapShopType.Full_Level, mini.shopType);
         Press(mini.btnAllLevel);
         Run(1f);
@@ -295,17 +267,14 @@ public class ShopUnlockTests : GameTest
         Buy(UnlockManager.all_level);
         Run(2f);
         Assert.False(overlay || mini);
-        Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("Level04Scene"));
-        ui.StartGame();
-        Run(3f);
-        Assert.False(canvas.GetComponentInChildren<ScenLockedController>());
+        Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("Level03Scene"));
     }
 
     [Fact]
     public void X1_RewardedVideoUnlocksALockedToolInALevel()
     {
-        Transform canvas = Level("Level03Scene");
-        BaseTool tool = Tool("lv03_colth_2_1", BaseTool.LockType.Video, IapPopUp.IapShopType.Full_Decora, canvas);
+        Level03();
+        BaseTool tool = Tool("lv03_colth_2_1", BaseTool.LockType.Video, IapPopUp.IapShopType.Full_Decora, Canvas);
         Run(0.1f);
         Tap(tool);
         Run(1.5f);

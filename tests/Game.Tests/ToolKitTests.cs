@@ -4,13 +4,12 @@ using UnityEngine.UI;
 
 public class ToolKitTests : GameTest
 {
-    // A level scene: its view controller (tools pause its idle expressions) and its page; returns the Canvas.
-    static Transform Level(out LevelPage page)
+    // The tools are played in level 2: its page, and its view controller whose idle expressions they pause; returns
+    // the Canvas.
+    static Transform Level(out GamePageManager page)
     {
-        var canvas = LoadScene("Level01Scene").transform;
-        Make<BaseLevelViewController>("GameView");
-        page = Make<LevelPage>("GamePageManager");
-        return canvas;
+        page = Level02();
+        return Canvas;
     }
 
     // A draggable UI tool: UGUIDrag with its tip (triggerPos), and the tool script.
@@ -34,16 +33,6 @@ public class ToolKitTests : GameTest
 
     static PointerEventData Pointer(Vector3 world) =>
         new PointerEventData(EventSystem.current) { position = ScreenOf(world), pressPosition = ScreenOf(world), dragging = true };
-
-    // What the EventSystem sends while the player drags the tool from where it lies through the path.
-    static void Drag(Component tool, params Vector3[] path)
-    {
-        var drag = tool.GetComponent<UGUIDrag>();
-        drag.OnBeginDrag(Pointer(tool.transform.position));
-        foreach (var p in path) drag.OnDrag(Pointer(p));
-        drag.OnEndDrag(Pointer(path[^1]));
-        Run(0.5f);
-    }
 
     static ScribbleCheckData Grid(params float[] xs)
     {
@@ -70,13 +59,16 @@ public class ToolKitTests : GameTest
         shower.onToolEnd.AddListener(() => showerEnds++);
         Run(0.1f);
 
-        Drag(foam, new Vector3(0, 0, 0), new Vector3(1, 0, 0));
+        Drag(foam, 0, new Vector3(0, 0, 0), new Vector3(1, 0, 0));
+        Run(0.5f);
         Assert.Equal((2, 2, 0, false), (foam.foamCount, foams.childCount, added, foam.IsComplete()));
-        Drag(foam, new Vector3(2, 0, 0));
+        Drag(foam, 0, new Vector3(2, 0, 0));
+        Run(0.5f);
         Assert.Equal((3, 1, true), (foam.foamCount, added, foam.IsComplete()));
         Assert.Same(foam, BaseTool.currentTool);
 
-        Drag(shower, new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(2, 0, 0));
+        Drag(shower, 0, new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(2, 0, 0));
+        Run(0.5f);
         Assert.Null(BaseTool.currentTool);
         Assert.Equal((0, 1, 1, true), (foam.foamCount, cleaned, showerEnds, shower.IsComplete()));
         Assert.Equal(0, foams.childCount);
@@ -103,13 +95,16 @@ public class ToolKitTests : GameTest
         eraser.painterCanvas = new[] { paint };
         Run(0.1f);
 
-        Drag(sponge, new Vector3(0, 0, 0), new Vector3(1, 0, 0));
+        Drag(sponge, 0, new Vector3(0, 0, 0), new Vector3(1, 0, 0));
+        Run(0.5f);
         Assert.Equal((0.5f, 1, 0, false), (check.Progress, started, done, sponge.IsComplete()));
-        Drag(sponge, new Vector3(2, 0, 0), new Vector3(3, 0, 0));
+        Drag(sponge, 0, new Vector3(2, 0, 0), new Vector3(3, 0, 0));
+        Run(0.5f);
         Assert.Equal((1f, 1, 1, 2), (check.Progress, started, done, ends));
         Assert.True(dirt.strokes.TrueForAll(s => s.isErase) && dirt.strokes.Count == 2);
 
-        Drag(eraser, new Vector3(0, 1, 0), new Vector3(1, 1, 0), new Vector3(2, 1, 0));
+        Drag(eraser, 0, new Vector3(0, 1, 0), new Vector3(1, 1, 0), new Vector3(2, 1, 0));
+        Run(0.5f);
         Assert.Equal((1, true, 3), (paint.strokes.Count, paint.strokes[0].isErase, paint.strokes[0].points.Count));
     }
 
@@ -234,8 +229,9 @@ public class ToolKitTests : GameTest
         Run(0.1f);
         Assert.False(stick.wax.enabled);
 
-        Drag(tool, new Vector3(-6, 0, 0), new Vector3(-6, 0, 0), new Vector3(-3, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 0, 0),
+        Drag(tool, 0, new Vector3(-6, 0, 0), new Vector3(-6, 0, 0), new Vector3(-3, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 0, 0),
             new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(3, 0, 0), new Vector3(6, 0, 0), new Vector3(0, 3, 0), new Vector3(3, 3, 0));
+        Run(0.5f);
         Assert.Equal((true, 1), (stick.wax.enabled, waxed));
         Assert.True(scar.IsFinish());
         Assert.Equal((true, false), (zamei.IsFinish(), spot.IsFinish()));
@@ -274,9 +270,11 @@ public class ToolKitTests : GameTest
         temperature.OnRotateEndEvent.AddListener(() => turnEnds++);
         Run(0.1f);
 
-        Drag(heal, new Vector3(-2, 0, 0));
+        Drag(heal, 0, new Vector3(-2, 0, 0));
+        Run(0.5f);
         Assert.Equal((false, true, 0), (a.IsHurt(), b.IsHurt(), healed));
-        Drag(heal, new Vector3(2, 0, 0));
+        Drag(heal, 0, new Vector3(2, 0, 0));
+        Run(0.5f);
         Assert.Equal((false, 1), (b.IsHurt(), healed));
 
         knob.OnBeginDrag(Pointer(new Vector3(2, 0, 0)));
