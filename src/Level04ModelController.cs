@@ -205,9 +205,6 @@ public class Level04ModelController : BaseModelController {
 		if(next_id == 7){
 			TuNai ();
 		}else{
-			if (next_id == 5) {
-				AddFinishBookCallBack ();
-			}
 			EnableToolById (next_id);
 			string url = GetUrlById (next_id);
 			StartCoroutine (Helper.ChangeSpriteAsny (url, show_sprite, 0, null, false));

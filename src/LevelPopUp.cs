@@ -125,9 +125,10 @@ public class LevelPopUp : BasePopUp
 		bool rateused = UnlockManager.instance.GetRateused();
 		Debug.Log("lvCompletCount: " + lvCompleteCount + "lvCompletCount%3==0: " + (lvCompleteCount % 3 == 0) + "rateus: " + rateused);
 
-        // Asks for a rating on every third completed level, for example after 3, 6 and 9, until a
-        // rating has been given.
-        if ( lvCompleteCount > 0 && lvCompleteCount % 3 == 0 && !rateused ) {
+        int curLv = UnlockManager.currentLv;
+        // Asks for a rating on every third level, for example levels 3, 6 and 9, until a rating
+        // has been given; the completion count is only logged.
+        if ( curLv > 0 && curLv % 3 == 0 && !rateused ) {
             result = true;
         }
 		return result;

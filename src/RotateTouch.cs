@@ -33,6 +33,10 @@ public class RotateTouch : MonoBehaviour
 		// center is required; a missing reference throws on every move.
 		var dis = Vector3.Distance (evt.position,center.localPosition);
 		Debug.Log ("dis:" + dis);
+		// Turns the target by the change of the finger's angle around center since the last move.
+		var from = evt.position - evt.detal - center.position;
+		var to = evt.position - center.position;
+		target.Rotate (0, 0, (Mathf.Atan2 (to.y, to.x) - Mathf.Atan2 (from.y, from.x)) * Mathf.Rad2Deg);
 
     }
 

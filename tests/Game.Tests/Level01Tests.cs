@@ -204,6 +204,22 @@ public class Level01Tests : GameTest
 
     static Button Button(string path) => GameObject.FindGameObjectWithTag("PopUp").transform.Find(path).GetComponent<Button>();
 
+    // Picks a sticker in the open nappy studio and drops it beside the centre, where it stays.
+    static Transform DropSticker()
+    {
+        var popup = GameObject.FindGameObjectWithTag("PopUp").GetComponent<NappyPopUp>();
+        Click(Button("container/btnStick"));
+        Run(1f);
+        popup.icon_parent.GetChild(1).GetComponent<UITouchScale>().onTouchClick.Invoke();
+        Run(1f);
+        var sticker = popup.stick_contain.GetChild(popup.stick_contain.childCount - 1);
+        var to = sticker.position + new Vector3(1, 0.5f, 0);
+        Drag(sticker, 0, to);
+        Run(1f);
+        Assert.True(Vector3.Distance(to, sticker.position) < 0.01f);
+        return sticker;
+    }
+
     // Steps 0-2: two bench items onto the chairs, then a tap on the shower opens the temperature pop-up.
     void OpenShowerPopUp()
     {
@@ -340,7 +356,7 @@ public class Level01Tests : GameTest
     }
 
     [Fact]
-    public void L1D_TowelOilPowderAndNappyForEachBabyThenBackToSelect()
+    public void L1D_TowelOilPowderAndNappyDesignForEachBabyThenBackToSelect()
     {
         Build();
         PrepareBath();
@@ -365,8 +381,11 @@ public class Level01Tests : GameTest
             Run(0.5f);
             Drag(ui.nappy_tool, b.nappy);
             Run(1.5f);
+            var sticker = DropSticker();
+            var dropped = sticker.localPosition;
             Click(Button("container/btnClose"));
             Run(5.5f);
+            Assert.Equal((ui.transform, dropped), (sticker.parent.parent.parent, sticker.localPosition));
             Assert.True(b.water.GetComponent<lv01WateTriggerController>().IsFinish());
             Assert.Equal(1f, b.oil.GetComponent<SpriteRenderer>().color.a);
             Assert.False(b.oilTouch);
@@ -423,5 +442,6 @@ public class Level01Tests : GameTest
         Assert.Equal(Color.white, popup.nappy_bg.color);
         Assert.Equal(0, popup.stick_contain.childCount);
         Assert.Equal(0f, popup.pattern_bg.color.a);
+        DropSticker();
     }
 }

@@ -56,6 +56,8 @@ public class Level02Tests : GameTest
         Run(6);
     }
 
+    int Cuts() => Log.Split('\n').Count(l => l.Contains("OnMaxContact~~~"));
+
     void CookFood(int dish)
     {
         Tap(ui.hu_btn);
@@ -64,7 +66,11 @@ public class Level02Tests : GameTest
         Tap(p.bowl_style_contain.GetChild(dish - 1).GetComponent<Button>());
         Run(3.5f);
         Drag(p.knife_tool, p.cut_contain.GetChild(1));
-        Run(14);
+        Run(1.5f);
+        int cuts = Cuts();
+        Drag(p.knife_tool, p.cut_contain.GetChild(1)); // dropped again while it slices: no second cut
+        Assert.Equal(cuts, Cuts());
+        Run(12.5f);
         Drag(p.knife_tool, p.cut_contain.GetChild(1));
         Run(14.5f);
         Drag(p.jiaoban_tool, 10.5f, p.wan_tran.position);
@@ -147,7 +153,7 @@ public class Level02Tests : GameTest
     }
 
     [Fact]
-    public void L2D_HuPopUpCooksTheFood()
+    public void L2D_HuPopUpCooksTheFoodCuttingEachIngredientOnce()
     {
         Scene();
         CookFood(2);

@@ -87,7 +87,7 @@ public class Level04Tests : GameTest
         baby.milk.color = new Color(1, 1, 1, 0);
         baby.milk.gameObject.AddComponent<BoxCollider2D>();
         baby.milk.gameObject.AddComponent<FadeTriggerController>();
-        Make<BoxCollider2D>("book", baby.transform).gameObject.AddComponent<PopupTriggerController>().popup_name = "BookPopUp";
+        Make<BoxCollider2D>("book", baby.transform).gameObject.AddComponent<BookTriggerController>().popup_name = "BookPopUp";
         Make<BoxCollider2D>("naizui", baby.transform).gameObject.AddComponent<NaizuiTriggerController>().naizui = Make<SpriteRenderer>("item", baby.transform).transform;
         Make<BoxCollider2D>("toy", baby.transform).gameObject.AddComponent<ToyTriggerController>().naizui = Make<SpriteRenderer>("item", baby.transform).transform;
         Make<BoxCollider2D>("lip", baby.transform).gameObject.AddComponent<LipTriggerController>().naizui = Make<SpriteRenderer>("item", baby.transform).transform;
@@ -163,25 +163,32 @@ public class Level04Tests : GameTest
         Assert.Equal(0f, s.left.milk.color.a + s.right.milk.color.a, 3);
         Assert.False(s.ui.tip.gameObject.activeSelf);
         int answered = 0;
+        bool bookShared = false;
         for (int t = 0; t < 150 && (answered < 12 || s.ui.gou_btn_tran.localScale.x < 1); t++)
         {
             foreach (var baby in new[] { s.left, s.right })
             {
                 if (!baby.IsThinkBubbleBig()) continue;
                 int wish = baby.GetNeedId();
+                var other = baby == s.left ? s.right : s.left;
+                bool bothWantTheBook = other.IsThinkBubbleBig() && other.GetNeedId() == 5;
+                // The first book waits until both babies wish for it: only the baby given it is answered.
+                if (wish == 5 && !bookShared && !bothWantTheBook) continue;
                 Drag(s.ui.allColTriggerTools[wish - 1], Spot(baby, wish));
                 if (wish == 5)
                 {
                     Run(1.5f);
                     Solve();
                     Run(2f);
+                    Assert.Equal(!bookShared, other.IsThinkBubbleBig() && other.GetNeedId() == 5);
+                    bookShared = true;
                 }
                 Run(0.5f);
                 if (!baby.IsThinkBubbleBig()) answered++;
             }
             Run(1f);
         }
-        Assert.True(answered >= 12, "wishes answered: " + answered);
+        Assert.True(answered >= 12 && bookShared, "wishes answered: " + answered);
         Assert.Equal(Vector3.one, s.ui.gou_btn_tran.localScale);
 
         s.ui.gou_btn_tran.GetComponent<Button>().onClick.Invoke();

@@ -40,7 +40,7 @@ public class MapMenuPopupTests : GameTest
     }
 
     [Fact]
-    public void S21_LevelPopUpRestartsTheLevelAndNextGoesToTheMap()
+    public void S21_LevelPopUpRestartsTheLevelAndNextAsksForARatingOrGoesToTheMap()
     {
         var level = Level03();
         level.gameObject.tag = "LevelManager";
@@ -57,13 +57,19 @@ public class MapMenuPopupTests : GameTest
         Assert.False(pop);
         Assert.False(used.enabled);
 
-        // Its store button is S4's path (ShopUnlockTests).
+        // Its store button is S4's path (ShopUnlockTests). Next after every third level asks for a rating.
         pop = BasePopUp.Show<LevelPopUp>("LevelPopUp");
         Run(3);
         Click(pop, "container/next");
         Run(1.5f);
         Assert.False(pop);
+        Assert.NotNull(PopUp<RateUsPopUp>());
+
+        Level02();
+        pop = BasePopUp.Show<LevelPopUp>("LevelPopUp");
         Run(3);
+        Click(pop, "container/next");
+        Run(4.5f);
         Assert.Equal("SelectScene", Scene);
     }
 
@@ -164,7 +170,7 @@ public class MapMenuPopupTests : GameTest
     }
 
     [Fact]
-    public void S25_AlternateHomePlaysItsIntroThenPlayLoadsTheStory()
+    public void S25_AlternateHomePlaysItsIntroThenPlayOpensTheStory()
     {
         var home = MakeHomePage();
         var logo = home.logoMat.mainTexture;
@@ -183,6 +189,11 @@ public class MapMenuPopupTests : GameTest
         Run(4);
         Assert.Equal("StoryPage", Scene);
         Assert.Same(logo, home.logoMat.mainTexture);
+        Assert.True(Loading.current && InputUtil.isOnUI);
+
+        Make<StorySceneManager>("StorySceneManager");
+        Run(1);
+        Assert.False(Loading.current || InputUtil.isOnUI);
     }
 
     [Fact]

@@ -198,6 +198,12 @@ public class ToolKitTests : GameTest
         PointerDrag(turn.position, new Vector3(4, 3.5f, 0));
         Assert.Equal(new Vector3(2, 2, 2), stick.transform.localScale);
         Assert.InRange(stick.transform.localEulerAngles.z, 30f, 45f);
+        var spin = Handle<RotateTouch>("spin", new Vector3(0, -1.5f, 0));
+        spin.GetComponent<RotateTouch>().center = stick.center;
+        float turned = stick.transform.localEulerAngles.z;
+        var c = stick.center.position;
+        PointerDrag(spin.position, c + Quaternion.Euler(0, 0, 90) * (spin.position - c));
+        Assert.Equal(turned + 90, stick.transform.localEulerAngles.z, 1);
 
         PointerDrag(new Vector3(-6, -3, 0), new Vector3(-5, -3, 0));
         Assert.Equal(ScreenOf(new Vector3(-5, -3, 0)), mirror.testImg.rectTransform.anchoredPosition);
