@@ -70,7 +70,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t) { m_lastAppend = m_duration; return Add(m_duration, t); }
         public Sequence Join(Tween t) => Add(m_lastAppend, t);
-        public Sequence Insert(float atPosition, Tween t) => Add(atPosition, t);
         public Sequence AppendInterval(float interval) { m_duration += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) { m_items.Add((m_duration, null, callback)); return this; }
 

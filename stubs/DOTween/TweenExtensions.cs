@@ -25,7 +25,6 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t == null || !t.active) return;
-            if (complete && t.loops >= 0) t.Goto(t.Full);
             t.active = false;
         }
 

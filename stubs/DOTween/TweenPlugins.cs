@@ -1,20 +1,19 @@
-// Stand-in for DOTween's value plugins and their options: how floats, vectors, rotations and jumps are interpolated and snapped.
+// Stand-in for DOTween's value plugins: how floats, vectors, rotations and jumps are interpolated.
 using System;
 using UnityEngine;
-using DG.Tweening.Plugins.Options;
 
 namespace DG.Tweening.Plugins
 {
     internal static class TweenPlugins
     {
-        internal static Tweener Float(UnityEngine.Object o, float d, Func<float> get, Action<float> set, float end, bool snap = false)
-            => new Tweener(o, d, () => { float s = get(); return e => set(SnapOptions.Snap(s + (end - s) * e, snap)); });
+        internal static Tweener Float(UnityEngine.Object o, float d, Func<float> get, Action<float> set, float end)
+            => new Tweener(o, d, () => { float s = get(); return e => set(s + (end - s) * e); });
 
-        internal static Tweener Vec2(UnityEngine.Object o, float d, Func<Vector2> get, Action<Vector2> set, Vector2 end, bool snap)
-            => new Tweener(o, d, () => { var s = get(); return e => set(SnapOptions.Snap(s + (end - s) * e, snap)); });
+        internal static Tweener Vec2(UnityEngine.Object o, float d, Func<Vector2> get, Action<Vector2> set, Vector2 end)
+            => new Tweener(o, d, () => { var s = get(); return e => set(s + (end - s) * e); });
 
-        internal static Tweener Vec3(UnityEngine.Object o, float d, Func<Vector3> get, Action<Vector3> set, Vector3 end, bool snap)
-            => new Tweener(o, d, () => { var s = get(); return e => set(SnapOptions.Snap(s + (end - s) * e, snap)); });
+        internal static Tweener Vec3(UnityEngine.Object o, float d, Func<Vector3> get, Action<Vector3> set, Vector3 end)
+            => new Tweener(o, d, () => { var s = get(); return e => set(s + (end - s) * e); });
 
         internal static Tweener Rotate(Transform t, bool local, Vector3 end, float d, RotateMode mode) => new Tweener(t, d, () =>
         {
@@ -34,7 +33,7 @@ namespace DG.Tweening.Plugins
             return a > 180f ? a - 360f : a < -180f ? a + 360f : a;
         }
 
-        internal static Sequence Jump(Component o, Func<Vector3> get, Action<Vector3> set, Vector3 end, float power, int jumps, float d, bool snap)
+        internal static Sequence Jump(Component o, Func<Vector3> get, Action<Vector3> set, Vector3 end, float power, int jumps, float d)
         {
             var seq = DOTween.Sequence();
             seq.target = o;
@@ -44,19 +43,17 @@ namespace DG.Tweening.Plugins
                 return e =>
                 {
                     float h = e * jumps % 1f;
-                    set(SnapOptions.Snap(s + (end - s) * e + new Vector3(0, power * 4 * h * (1 - h), 0), snap));
+                    set(s + (end - s) * e + new Vector3(0, power * 4 * h * (1 - h), 0));
                 };
             }).SetEase(Ease.Linear));
         }
     }
 }
 
+// A type, so that a file's `using DG.Tweening.Plugins.Options;` compiles.
 namespace DG.Tweening.Plugins.Options
 {
-    internal static class SnapOptions
+    internal struct NoOptions
     {
-        internal static float Snap(float v, bool on) => on ? (float)Math.Round(v) : v;
-        internal static Vector2 Snap(Vector2 v, bool on) => on ? new Vector2(Snap(v.x, true), Snap(v.y, true)) : v;
-        internal static Vector3 Snap(Vector3 v, bool on) => on ? new Vector3(Snap(v.x, true), Snap(v.y, true), Snap(v.z, true)) : v;
     }
 }

@@ -1,12 +1,9 @@
-// Stand-in for the particle effect drawn inside a UGUI canvas: play state only, nothing drawn.
+// Stand-in for the particle effect drawn inside a UGUI canvas: nothing drawn.
 using UnityEngine;
 
 public class Particle2DUGUI : MonoBehaviour
 {
-    public bool IsPlaying { get; private set; }
-
     public void Play()
     {
-        IsPlaying = true;
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [RequireComponent(typeof(MeshFilter))]
-[RequireComponent(typeof(MeshRenderer))]
 public class RenderTexturePainter : MonoBehaviour
 {
     /// <summary>Paint starts the canvas from sourceTexture; Scribble draws on a blank canvas.</summary>
@@ -13,8 +12,6 @@ public class RenderTexturePainter : MonoBehaviour
     public class Stroke
     {
         public bool isErase;
-        public Color color;
-        public float scale;
         public List<Vector3> points = new List<Vector3>();
     }
 
@@ -67,15 +64,6 @@ public class RenderTexturePainter : MonoBehaviour
         canvasMat = new Material(shader);
         renderTexture = new RenderTexture(canvasWidth, canvasHeight, 0);
         canvasMat.mainTexture = renderTexture;
-        MeshFilter filter = GetComponent<MeshFilter>();
-        if (filter.sharedMesh == null)
-        {
-            filter.sharedMesh = new Mesh();
-        }
-        MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
-        meshRenderer.material = canvasMat;
-        meshRenderer.sortingLayerName = sortingLayerName;
-        meshRenderer.sortingOrder = sortingOrder;
         strokes.Clear();
         isInited = true;
     }
@@ -89,7 +77,7 @@ public class RenderTexturePainter : MonoBehaviour
         }
         if (m_stroke == null || m_stroke.isErase != isErase)
         {
-            m_stroke = NewStroke(brushScale);
+            m_stroke = NewStroke();
         }
         m_stroke.points.Add(screenPos);
     }
@@ -101,7 +89,7 @@ public class RenderTexturePainter : MonoBehaviour
         {
             return;
         }
-        NewStroke(scale).points.Add(screenPos);
+        NewStroke().points.Add(screenPos);
         m_stroke = null;
     }
 
@@ -129,12 +117,10 @@ public class RenderTexturePainter : MonoBehaviour
         ClearCanvas();
     }
 
-    Stroke NewStroke(float scale)
+    Stroke NewStroke()
     {
         Stroke stroke = new Stroke();
         stroke.isErase = isErase;
-        stroke.color = penColor;
-        stroke.scale = scale;
         strokes.Add(stroke);
         return stroke;
     }

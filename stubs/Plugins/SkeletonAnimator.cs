@@ -16,7 +16,6 @@ namespace Spine
 
 namespace Spine.Unity
 {
-    [RequireComponent(typeof(MeshFilter))]
     [RequireComponent(typeof(MeshRenderer))]
     public class SkeletonAnimator : MonoBehaviour
     {

@@ -55,8 +55,7 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        public Material(Shader shader) { this.shader = shader; }
-        public Shader shader { get; set; }
+        public Material(Shader shader) { }
         public Texture mainTexture { get; set; }
         public void SetFloat(string name, float value) => m_Floats[name] = value;
     }

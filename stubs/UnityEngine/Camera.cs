@@ -1,13 +1,9 @@
-// Stand-in for UnityEngine's Camera: Camera.main and the screen/world conversions for orthographic and perspective views.
-using System;
-
+// Stand-in for UnityEngine's Camera: Camera.main and the screen/world conversions for an orthographic view.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
 
         // The first enabled camera on an active object tagged MainCamera; without one, the active scene gets a default orthographic camera.
@@ -19,18 +15,13 @@ namespace UnityEngine
                     if (g && g.tag == "MainCamera" && g.activeInHierarchy && g.GetComponent<Camera>() is Camera c && c.enabled) return c;
                 var go = new GameObject("Main Camera") { tag = "MainCamera" };
                 go.transform.position = new Vector3(0, 0, -10);
-                var cam = go.AddComponent<Camera>();
-                cam.orthographic = true;
-                return cam;
+                return go.AddComponent<Camera>();
             }
         }
 
-        // Half the view's height at the given distance in front of the camera.
-        float HalfHeight(float depth) => orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float h = HalfHeight(position.z), w = h * Screen.width / Screen.height;
+            float h = orthographicSize, w = h * Screen.width / Screen.height;
             var local = new Vector3((position.x / Screen.width * 2 - 1) * w, (position.y / Screen.height * 2 - 1) * h, position.z);
             return transform.position + transform.rotation * local;
         }
@@ -38,7 +29,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 d = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float h = HalfHeight(d.z), w = h * Screen.width / Screen.height;
+            float h = orthographicSize, w = h * Screen.width / Screen.height;
             return new Vector3((d.x / w + 1) / 2 * Screen.width, (d.y / h + 1) / 2 * Screen.height, d.z);
         }
     }

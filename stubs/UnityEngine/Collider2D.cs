@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's 2D colliders (box, circle, polygon) as shapes for the Physics2D queries, and RaycastHit2D.
+// Stand-in for UnityEngine's 2D box collider as a shape for the Physics2D queries, and RaycastHit2D.
 using System;
 
 namespace UnityEngine
@@ -6,11 +6,9 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         const float Eps = 1e-5f;
-        public Vector2 offset;
 
-        // The outline in local space, or null for a circle (offset, radius).
+        // The outline in local space.
         internal abstract Vector2[] Outline { get; }
-        internal virtual float Radius => 0;
 
         internal Vector2 Local(Vector2 world) => transform.InverseTransformPoint(new Vector3(world.x, world.y, transform.position.z));
 
@@ -18,7 +16,6 @@ namespace UnityEngine
         internal float Distance(Vector2 p)
         {
             Vector2[] o = Outline;
-            if (o == null) return Math.Max(0, (p - offset).magnitude - Radius);
             if (InPoly(o, p)) return 0;
             float d = float.MaxValue;
             for (int i = 0, j = o.Length - 1; i < o.Length; j = i++) d = Math.Min(d, SegDist(p, o[j], o[i]));
@@ -33,10 +30,10 @@ namespace UnityEngine
             Vector2[] o = Outline;
             for (int i = 0, j = q.Length - 1; i < q.Length; j = i++)
             {
-                if (o == null ? SegDist(offset, q[j], q[i]) <= Radius : Contains(q[i])) return true;
-                if (o != null) for (int k = 0, l = o.Length - 1; k < o.Length; l = k++) if (Cross(q[j], q[i], o[l], o[k]) >= 0) return true;
+                if (Contains(q[i])) return true;
+                for (int k = 0, l = o.Length - 1; k < o.Length; l = k++) if (Cross(q[j], q[i], o[l], o[k]) >= 0) return true;
             }
-            return o == null ? InPoly(q, offset) : Array.Exists(o, v => InPoly(q, v));
+            return Array.Exists(o, v => InPoly(q, v));
         }
 
         // The fraction along the local segment a-b where it first meets the shape, or -1.
@@ -44,14 +41,6 @@ namespace UnityEngine
         {
             if (Contains(a)) return 0;
             Vector2[] o = Outline;
-            if (o == null)
-            {
-                Vector2 d = b - a, f = a - offset;
-                float A = d.sqrMagnitude, B = 2 * (f.x * d.x + f.y * d.y), disc = B * B - 4 * A * (f.sqrMagnitude - Radius * Radius);
-                if (A == 0 || disc < 0) return -1;
-                float t = (-B - (float)Math.Sqrt(disc)) / (2 * A);
-                return t >= 0 && t <= 1 ? t : -1;
-            }
             float best = -1;
             for (int i = 0, j = o.Length - 1; i < o.Length; j = i++)
             {
@@ -95,22 +84,9 @@ namespace UnityEngine
             get
             {
                 float x = size.x / 2, y = size.y / 2;
-                return new[] { offset + new Vector2(-x, -y), offset + new Vector2(x, -y), offset + new Vector2(x, y), offset + new Vector2(-x, y) };
+                return new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
             }
         }
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        internal override Vector2[] Outline => null;
-        internal override float Radius => radius;
-    }
-
-    public class PolygonCollider2D : Collider2D
-    {
-        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-        internal override Vector2[] Outline => Array.ConvertAll(points, p => p + offset);
     }
 
     public struct RaycastHit2D

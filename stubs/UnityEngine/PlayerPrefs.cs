@@ -10,7 +10,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> i { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> f { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> s { get; set; } = new Dictionary<string, string>();
         }
 
@@ -43,26 +42,16 @@ namespace UnityEngine
         static T Get<T>(Dictionary<string, T> d, string key, T defaultValue) => d.TryGetValue(key, out T v) ? v : defaultValue;
 
         public static void SetInt(string key, int value) => Set(Data.i, key, value);
-        public static void SetFloat(string key, float value) => Set(Data.f, key, value);
         public static void SetString(string key, string value) => Set(Data.s, key, value);
         public static int GetInt(string key, int defaultValue = 0) => Get(Data.i, key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(Data.f, key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(Data.s, key, defaultValue);
-        public static bool HasKey(string key) => Data.i.ContainsKey(key) || Data.f.ContainsKey(key) || Data.s.ContainsKey(key);
         public static void DeleteKey(string key) => DeleteKey(key, true);
 
         static void DeleteKey(string key, bool save)
         {
             Data.i.Remove(key);
-            Data.f.Remove(key);
             Data.s.Remove(key);
             if (save) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            s_Data = new Store();
-            Save();
         }
     }
 }

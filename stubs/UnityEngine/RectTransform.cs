@@ -1,12 +1,10 @@
-// Stand-in for UnityEngine's RectTransform: a Transform whose anchoredPosition is its local x, y, with size, pivot and anchors.
+// Stand-in for UnityEngine's RectTransform: a Transform whose anchoredPosition is its local x, y, with size and pivot.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -19,7 +17,6 @@ namespace UnityEngine
             get
             {
                 var size = sizeDelta;
-                if (parent is RectTransform p) size += Vector2.Scale(anchorMax - anchorMin, p.rect.size);
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
@@ -53,8 +50,6 @@ namespace UnityEngine
             {
                 sizeDelta = r.sizeDelta;
                 pivot = r.pivot;
-                anchorMin = r.anchorMin;
-                anchorMax = r.anchorMax;
             }
         }
     }

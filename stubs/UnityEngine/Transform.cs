@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine's Transform: the hierarchy and local/world position, rotation and scale (nothing drawn).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_parent;
         internal readonly List<Transform> m_children = new List<Transform>();
@@ -88,11 +87,6 @@ namespace UnityEngine
             m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public IEnumerator GetEnumerator()
-        {
-            for (int i = 0; i < m_children.Count; i++) yield return m_children[i];
-        }
 
         internal virtual void CopyLocal(Transform src)
         {

@@ -6,7 +6,8 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly byte[] BlankImage = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
+        // Any bytes serve: LoadImage decodes nothing. Two, as Helper.Decode drops the first.
+        static readonly byte[] BlankImage = new byte[2];
         readonly string m_Path;
         byte[] m_Bytes;
 

@@ -37,7 +37,6 @@ public abstract class GameTest : IDisposable
     static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        camera.orthographic = true;
         camera.orthographicSize = 5;
         camera.transform.position = new Vector3(0, 0, -10);
         var canvas = new GameObject("Canvas") { tag = "Canvas" };

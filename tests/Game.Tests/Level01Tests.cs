@@ -384,7 +384,7 @@ public class Level01Tests : GameTest
             Assert.Equal(1f, b.oil.GetComponent<SpriteRenderer>().color.a);
             Assert.False(b.oilTouch);
         }
-        Assert.Equal(2, ui.transform.Cast<Transform>().Count(t => t.name == "design" && t.localScale.x == 0.35f));
+        Assert.Equal(2, Enumerable.Range(0, ui.transform.childCount).Select(ui.transform.GetChild).Count(t => t.name == "design" && t.localScale.x == 0.35f));
         Assert.Contains("sound vo/level01/22", Log);
         Assert.Contains("sound sound/ointment", Log);
 
