@@ -49,27 +49,6 @@ public class BasePageManager : BaseView
         // BaseView's loader, and its OnDestroy cleanup, then work on the static caches.
         base.loadedSprite = loadedSprite;
         base.loadedTexture2D = loadedTexture2D;
-        Prune(loadedSprite);
-        Prune(loadedTexture2D);
         base.StartPreLoad();
-    }
-
-    /// <summary>
-    /// Drops entries whose asset is gone (a page that never ran OnDestroy), so they load again.
-    /// </summary>
-    static void Prune<T>(Dictionary<string, T> cache) where T : UnityEngine.Object
-    {
-        List<string> gone = new List<string>();
-        foreach (KeyValuePair<string, T> item in cache)
-        {
-            if (item.Value == null)
-            {
-                gone.Add(item.Key);
-            }
-        }
-        foreach (string key in gone)
-        {
-            cache.Remove(key);
-        }
     }
 }

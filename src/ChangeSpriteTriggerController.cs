@@ -10,11 +10,7 @@ public class ChangeSpriteTriggerController : BaseTriggerController
 
     public override void OnMaxContact()
     {
-        Image img = m_tool ? m_tool.GetComponentInChildren<Image>() : null;
-        if (img == null || img.sprite == null || img.sprite.texture == null)
-        {
-            return;
-        }
+        Image img = m_tool.GetComponentInChildren<Image>();
         need_change_sprite.sprite = Helper.TextureToSprite(img.sprite.texture);
         isFinish = true;
     }

@@ -39,11 +39,8 @@ public class FadeTriggerController : BaseTriggerController
 
     protected void Fade(GameObject target, float alpha, float time, float delay)
     {
-        SpriteRenderer sr = target ? target.GetComponent<SpriteRenderer>() : null;
-        if (sr)
-        {
-            sr.DOKill();
-            sr.DOFade(alpha, time).SetDelay(delay);
-        }
+        SpriteRenderer sr = target.GetComponent<SpriteRenderer>();
+        sr.DOKill();
+        sr.DOFade(alpha, time).SetDelay(delay);
     }
 }

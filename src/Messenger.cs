@@ -39,13 +39,6 @@ public static class Messenger
         {
             foreach (Action handler in list.ToArray())
             {
-                // A listener whose object is gone without removing itself is dropped.
-                UnityEngine.Object owner = handler.Target as UnityEngine.Object;
-                if (owner is UnityEngine.Object && owner == null)
-                {
-                    list.Remove(handler);
-                    continue;
-                }
                 handler();
             }
         }

@@ -1,11 +1,10 @@
-using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 
 /// <summary>
-/// A horizontal paged strip: content holds one child a page, each pageWidth wide (0 = this view's
-/// width). Drags, its own or handed on by tools, scroll it; on release it snaps to the nearest page.
+/// A horizontal paged strip: content holds one child a page, each pageWidth wide. Drags, its own
+/// or handed on by tools, scroll it; on release it snaps to the nearest page.
 /// </summary>
 public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
@@ -20,19 +19,13 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     float m_pressX;
     bool m_isDragging;
 
-    int PageCount { get { return Math.Max(1, content.childCount); } }
-
-    float PageWidth { get { return pageWidth > 0 ? pageWidth : ((RectTransform)transform).rect.width; } }
+    int PageCount { get { return Mathf.Max(1, content.childCount); } }
 
     void Awake()
     {
-        if (content == null && transform.childCount > 0)
-        {
-            content = transform.GetChild(0) as RectTransform;
-        }
         if (content != null)
         {
-            m_originX = content.anchoredPosition.x + currentPage * PageWidth;
+            m_originX = content.anchoredPosition.x + currentPage * pageWidth;
         }
     }
 
@@ -43,17 +36,10 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             return;
         }
         m_isDragging = false;
-        currentPage = Math.Min(Math.Max(page, 0), PageCount - 1);
-        float x = m_originX - currentPage * PageWidth;
+        currentPage = Mathf.Clamp(page, 0, PageCount - 1);
+        float x = m_originX - currentPage * pageWidth;
         content.DOKill();
-        if (anim)
-        {
-            content.DOAnchorPosX(x, PAGE_TIME);
-        }
-        else
-        {
-            content.anchoredPosition = new Vector2(x, content.anchoredPosition.y);
-        }
+        content.DOAnchorPosX(x, PAGE_TIME);
     }
 
     public void OnBeginDrag(PointerEventData eventData)
@@ -75,7 +61,7 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             return;
         }
         float x = m_startX + PointerX(eventData.position) - m_pressX;
-        x = Mathf.Clamp(x, m_originX - (PageCount - 1) * PageWidth, m_originX);
+        x = Mathf.Clamp(x, m_originX - (PageCount - 1) * pageWidth, m_originX);
         content.anchoredPosition = new Vector2(x, content.anchoredPosition.y);
     }
 
@@ -85,7 +71,7 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         {
             return;
         }
-        GotoPage((int)Math.Round((m_originX - content.anchoredPosition.x) / PageWidth), true);
+        GotoPage(Mathf.RoundToInt((m_originX - content.anchoredPosition.x) / pageWidth), true);
     }
 
     float PointerX(Vector2 screenPos)

@@ -23,23 +23,17 @@ public class PaintCompleteChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks along the line from the previous point of the stroke; isClick marks this point only.
-    /// camera null means the main camera.
+    /// Marks along the line from the previous point of the stroke.
     /// </summary>
     public void Drawing(Vector3 screenPos, Camera camera, bool isClick)
     {
-        if (checkData == null)
-        {
-            return;
-        }
-        if (m_marked == null || m_marked.Length != checkData.checkPoints.Count)
+        if (m_marked == null)
         {
             m_marked = new bool[checkData.checkPoints.Count];
             m_markedCount = 0;
         }
-        Camera cam = camera != null ? camera : Camera.main;
-        Vector2 point = transform.InverseTransformPoint(cam.ScreenToWorldPoint(screenPos));
-        Vector2 from = m_hasLast && !isClick ? m_lastPoint : point;
+        Vector2 point = transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(screenPos));
+        Vector2 from = m_hasLast ? m_lastPoint : point;
         float reach = checkData.gridSize.x * 0.01f;
         for (int i = 0; i < m_marked.Length; i++)
         {

@@ -29,7 +29,7 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
     void OnSpriteToolHover(object hoverObjs)
     {
         Collider2D[] hits = hoverObjs as Collider2D[];
-        if (!enabled || hits == null || cols == null)
+        if (!enabled || hits == null)
         {
             return;
         }

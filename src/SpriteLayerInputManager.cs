@@ -11,7 +11,6 @@ public class SpriteLayerInputManager : MonoBehaviour
     {
         public Vector3 position;
         public Vector3 pressPosition;
-        public Vector3 lastPosition;
         public Vector3 detal;
         public GameObject pressObject;
     }
@@ -37,7 +36,6 @@ public class SpriteLayerInputManager : MonoBehaviour
             m_touch = new TouchEvent();
             m_touch.position = pos;
             m_touch.pressPosition = pos;
-            m_touch.lastPosition = pos;
             m_touch.detal = Vector3.zero;
             m_touch.pressObject = Helper.SortArrayByOrderInLayer(hits)[0].collider.gameObject;
             Send("OnDown");
@@ -47,7 +45,6 @@ public class SpriteLayerInputManager : MonoBehaviour
             Vector3 detal = pos - m_touch.position;
             if (detal.magnitude > 0f)
             {
-                m_touch.lastPosition = m_touch.position;
                 m_touch.position = pos;
                 m_touch.detal = detal;
                 Send("OnMove");

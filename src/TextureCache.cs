@@ -19,13 +19,9 @@ public class TextureCache
         return m_instance;
     }
 
-    /// <summary>
-    /// A sprite destroyed since it was cached counts as absent.
-    /// </summary>
     public bool IsContains(string url)
     {
-        Sprite sprite;
-        return m_sprites.TryGetValue(url, out sprite) && sprite != null;
+        return m_sprites.ContainsKey(url);
     }
 
     public Sprite GetSprite(string url)

@@ -22,9 +22,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public string onHoverMethodName = "OnHover";
     public string onHoverOutMethodName = "OnHoverOut";
     public Transform triggerPos;
-    public SpriteDrag.TriggerType triggerType;
     public float triggerRadius = 1f;
-    public Vector2 triggerRange;
 
     public event Action<UGUIDrag, PointerEventData> OnPrevBeginDragAction;
     public event Action<UGUIDrag, PointerEventData> OnBeginDragAction;
@@ -140,7 +138,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         if (sendHoverEvent && m_isDragging)
         {
             Transform point = triggerPos != null ? triggerPos : dragTarget;
-            Collider2D[] hits = SpriteDrag.OverlapTrigger(triggerType, point, triggerRadius, triggerRange, -1);
+            Collider2D[] hits = Physics2D.OverlapPointAll(point.position, -1, -100, 100);
             if (hits.Length > 0)
             {
                 m_isHover = true;

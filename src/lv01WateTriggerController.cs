@@ -25,9 +25,6 @@ public class lv01WateTriggerController : FadeTriggerController
         {
             FadeOut(sr.gameObject, fade_time);
         }
-        if (Level01Manager.Instance)
-        {
-            Level01Manager.Instance.uiController.UpdateBar();
-        }
+        Level01Manager.Instance.uiController.UpdateBar();
     }
 }
