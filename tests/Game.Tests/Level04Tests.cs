@@ -123,7 +123,7 @@ public class Level04Tests : GameTest
         Run(3f);
         Assert.Contains("vo/level04/4_1", Log);
 
-        Drag(s.ui.bed_tool, 0, s.bedArea.position);
+        Drag(s.ui.bed_tool, s.bedArea);
         Run(1.5f);
         Assert.NotNull(GameObject.Find("BedPopUp(Clone)"));
         Solve(1);
@@ -136,11 +136,11 @@ public class Level04Tests : GameTest
         Assert.Equal(0f, s.view.bed_contain_tran.localPosition.x, 3);
         Assert.Equal(new[] { "11", "11" }, new[] { Face(s.left), Face(s.right) });
 
-        Drag(s.ui.beizi_tool, 0, s.view.bed_contain_tran.position);
+        Drag(s.ui.beizi_tool, s.view.bed_contain_tran);
         Run(3f);
         Assert.True(s.ui.bell_tool.gameObject.activeSelf);
 
-        Drag(s.ui.bell_tool, 0, s.view.bed_contain_tran.position);
+        Drag(s.ui.bell_tool, s.view.bed_contain_tran);
         Run(1.5f);
         Assert.NotNull(GameObject.Find("BellPopUp(Clone)"));
         Solve();
@@ -157,8 +157,8 @@ public class Level04Tests : GameTest
         Run(1f);
         s.view.ShowBell();
         Run(11f);
-        Drag(s.paper, 0, s.left.milk.transform.position);
-        Drag(s.paper, 0, s.right.milk.transform.position);
+        Drag(s.paper, s.left.milk);
+        Drag(s.paper, s.right.milk);
         Run(1f);
         Assert.Equal(0f, s.left.milk.color.a + s.right.milk.color.a, 3);
         Assert.False(s.ui.tip.gameObject.activeSelf);

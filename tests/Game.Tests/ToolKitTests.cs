@@ -60,10 +60,8 @@ public class ToolKitTests : GameTest
         Run(0.1f);
 
         Drag(foam, 0, new Vector3(0, 0, 0), new Vector3(1, 0, 0));
-        Run(0.5f);
         Assert.Equal((2, 2, 0, false), (foam.foamCount, foams.childCount, added, foam.IsComplete()));
         Drag(foam, 0, new Vector3(2, 0, 0));
-        Run(0.5f);
         Assert.Equal((3, 1, true), (foam.foamCount, added, foam.IsComplete()));
         Assert.Same(foam, BaseTool.currentTool);
 
@@ -96,15 +94,12 @@ public class ToolKitTests : GameTest
         Run(0.1f);
 
         Drag(sponge, 0, new Vector3(0, 0, 0), new Vector3(1, 0, 0));
-        Run(0.5f);
         Assert.Equal((0.5f, 1, 0, false), (check.Progress, started, done, sponge.IsComplete()));
         Drag(sponge, 0, new Vector3(2, 0, 0), new Vector3(3, 0, 0));
-        Run(0.5f);
         Assert.Equal((1f, 1, 1, 2), (check.Progress, started, done, ends));
         Assert.True(dirt.strokes.TrueForAll(s => s.isErase) && dirt.strokes.Count == 2);
 
         Drag(eraser, 0, new Vector3(0, 1, 0), new Vector3(1, 1, 0), new Vector3(2, 1, 0));
-        Run(0.5f);
         Assert.Equal((1, true, 3), (paint.strokes.Count, paint.strokes[0].isErase, paint.strokes[0].points.Count));
     }
 
@@ -237,7 +232,6 @@ public class ToolKitTests : GameTest
 
         Drag(tool, 0, new Vector3(-6, 0, 0), new Vector3(-6, 0, 0), new Vector3(-3, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 0, 0),
             new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(3, 0, 0), new Vector3(6, 0, 0), new Vector3(0, 3, 0), new Vector3(3, 3, 0));
-        Run(0.5f);
         Assert.Equal((true, 1), (stick.wax.enabled, waxed));
         Assert.True(scar.IsFinish());
         Assert.Equal((true, false), (zamei.IsFinish(), spot.IsFinish()));
@@ -277,10 +271,8 @@ public class ToolKitTests : GameTest
         Run(0.1f);
 
         Drag(heal, 0, new Vector3(-2, 0, 0));
-        Run(0.5f);
         Assert.Equal((false, true, 0), (a.IsHurt(), b.IsHurt(), healed));
         Drag(heal, 0, new Vector3(2, 0, 0));
-        Run(0.5f);
         Assert.Equal((false, 1), (b.IsHurt(), healed));
 
         knob.OnBeginDrag(Pointer(new Vector3(2, 0, 0)));
