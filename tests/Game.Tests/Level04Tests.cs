@@ -114,6 +114,8 @@ public class Level04Tests : GameTest
             Drag(piece, piece.colliders[0]);
     }
 
+    static bool WantsTheBook(Level04ModelController baby) => baby.IsThinkBubbleBig() && baby.GetNeedId() == 5;
+
     static string Face(Level04ModelController baby) => baby.GetComponentInChildren<Animator>().currentState;
 
     [Fact]
@@ -171,16 +173,15 @@ public class Level04Tests : GameTest
                 if (!baby.IsThinkBubbleBig()) continue;
                 int wish = baby.GetNeedId();
                 var other = baby == s.left ? s.right : s.left;
-                bool bothWantTheBook = other.IsThinkBubbleBig() && other.GetNeedId() == 5;
                 // The first book waits until both babies wish for it: only the baby given it is answered.
-                if (wish == 5 && !bookShared && !bothWantTheBook) continue;
+                if (wish == 5 && !bookShared && !WantsTheBook(other)) continue;
                 Drag(s.ui.allColTriggerTools[wish - 1], Spot(baby, wish));
                 if (wish == 5)
                 {
                     Run(1.5f);
                     Solve();
                     Run(2f);
-                    Assert.Equal(!bookShared, other.IsThinkBubbleBig() && other.GetNeedId() == 5);
+                    Assert.Equal(!bookShared, WantsTheBook(other));
                     bookShared = true;
                 }
                 Run(0.5f);

@@ -15,7 +15,7 @@ public class ShopUnlockTests : GameTest
         UnlockManager.no_ads = "no_ads";
     }
 
-    static IapPopUp Shop() => GameObject.FindGameObjectWithTag("Canvas").GetComponentInChildren<IapPopUp>();
+    static IapPopUp Shop() => Canvas.GetComponentInChildren<IapPopUp>();
 
     static void Press(Component c) => c.GetComponent<Button>().onClick.Invoke();
 
