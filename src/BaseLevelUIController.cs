@@ -67,6 +67,7 @@ public class BaseLevelUIController : MonoBehaviour
 
     public virtual void TipFromTo(Vector2 from_pos, Vector2 to_pos, float time_ = 0.8f)
 	{
+		if (tip_seq != null) tip_seq.Kill();
 		tip.anchoredPosition = from_pos;
 		// One loop moves out in time_ and snaps back in a fifth of it. With 0.8 that is 0.8 s out
 		// and 0.16 s back. SetLoops(-1) repeats it until HideTip kills it.
@@ -79,6 +80,7 @@ public class BaseLevelUIController : MonoBehaviour
     }
 
     public void TipClick(Vector2 pos, float time_ = 1f, float height = 20f, bool flip = false) {
+        if (tip_seq != null) tip_seq.Kill();
         tip.anchoredPosition = pos;
         if (flip)
         {
@@ -402,9 +404,8 @@ public class BaseLevelUIController : MonoBehaviour
 		if (drag)
 		{
 			drag.enabled = false;
+			drag.BackPosition();
 		}
-
-		drag.BackPosition();
 	}
 
 	public void DisableToolTouch(GameObject obj)

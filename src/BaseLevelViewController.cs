@@ -83,7 +83,7 @@ public class BaseLevelViewController : BaseView
         bg.DOLocalMoveY(0, 0.6f).SetEase(Ease.OutBack);
         yield return new WaitForSeconds(0.6f);
 
-        yield return model.transform.DOMoveX(0, 1f).SetEase(Ease.OutBack);
+        yield return model.transform.DOMoveX(0, 1f).SetEase(Ease.OutBack).WaitForCompletion();
 
         AudioManager.Instance.PlaySoundEffect("sound/swish3");
         AudioManager.Instance.PlaySoundEffect("lv1/101");

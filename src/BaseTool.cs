@@ -786,10 +786,10 @@ public class BaseTool: MonoBehaviour, IPointerClickHandler, IDragHandler, ICanva
         // start height and never drift upward.
         float originY = m_cacheDefaultPos.y;
 
-        seq.Append(tool_default_Image.rectTransform.DOLocalMoveY(originY + jumpHeight, 0.1f));
-        seq.Append(tool_default_Image.rectTransform.DOLocalMoveY(originY, 0.1f));
-        seq.Append(tool_default_Image.rectTransform.DOLocalMoveY(originY + jumpHeight * 0.5f, 0.1f));
-        seq.Append(tool_default_Image.rectTransform.DOLocalMoveY(originY, 0.1f));
+        seq.Append(tool_default_Image.rectTransform.DOAnchorPosY(originY + jumpHeight, 0.1f));
+        seq.Append(tool_default_Image.rectTransform.DOAnchorPosY(originY, 0.1f));
+        seq.Append(tool_default_Image.rectTransform.DOAnchorPosY(originY + jumpHeight * 0.5f, 0.1f));
+        seq.Append(tool_default_Image.rectTransform.DOAnchorPosY(originY, 0.1f));
         seq.OnComplete(() =>
         {
             if (m_drag)

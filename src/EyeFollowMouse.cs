@@ -33,6 +33,7 @@ public class EyeFollowMouse : MonoBehaviour
         if (Input.GetMouseButton(0))
         {
             var dir = Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position;
+            dir.z = 0;
 
             // Normalizing makes the step one unit no matter how far the touch is, so distance does
             // not change speed.

@@ -466,9 +466,10 @@ public abstract class GamePageManager : BasePageManager
 
     protected override void OnDestroy()
     {
-        // The no-ads and full-unlock listeners are not removed here.
         Messenger.RemoveListener(GameManager.EVENT_UNLOCK_CONTENT, OnUnlockContents);
         Messenger.RemoveListener(GameManager.EVENT_UNLOCK_LEVEL, OnUnlockLevels);
+        Messenger.RemoveListener(GameManager.EVENT_UNLOCK_NOADS, OnUnlockNoAds);
+        Messenger.RemoveListener(GameManager.EVENT_UNLOCK_FULL, OnUnlockFull);
         PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
         PluginManager.Instance.OnAdsRemoveHandler -= OnAdsRemoveHandler;
         base.OnDestroy();

@@ -15,10 +15,9 @@ public class Helper
    public static Sequence PlayScale(RectTransform rect, float time = 1f, float final_scale = 1.2f )
     {
         Sequence s = DOTween.Sequence();
-        // Each half lasts a fixed 1 second. The time parameter is not used, so one loop takes 2
-        // seconds.
-        s.Append(rect.DOScale(final_scale, 1f));
-        s.Append(rect.DOScale(1f, 1f));
+        // Each half lasts time, so one loop takes twice time.
+        s.Append(rect.DOScale(final_scale, time));
+        s.Append(rect.DOScale(1f, time));
         // A loop count of -1 repeats forever. The caller must kill the returned sequence or it
         // keeps running.
         s.Play().SetLoops(-1);
@@ -80,16 +79,14 @@ public class Helper
 
     public static  Sequence PlayJump(RectTransform tran, float jumpHeight = 20)
     {
-        // The rest height is read from anchoredPosition, but the moves below set localPosition.
-        // The two match only when the anchors and pivot put them at the same origin.
         float height = tran.anchoredPosition.y;
         Sequence s = DOTween.Sequence();
-        s.Append(tran.DOLocalMoveY(height + jumpHeight, 0.1f));
-        s.Append(tran.DOLocalMoveY(height, 0.1f));
+        s.Append(tran.DOAnchorPosY(height + jumpHeight, 0.1f));
+        s.Append(tran.DOAnchorPosY(height, 0.1f));
         // The second bounce rises half as high. With the default of 20 the path is +20, 0, +10, 0
         // over 0.4 seconds in total.
-        s.Append(tran.DOLocalMoveY(height + jumpHeight /2, 0.1f));
-        s.Append(tran.DOLocalMoveY(height , 0.1f));    
+        s.Append(tran.DOAnchorPosY(height + jumpHeight /2, 0.1f));
+        s.Append(tran.DOAnchorPosY(height , 0.1f));    
         return s;
     }
 
@@ -216,7 +213,7 @@ public class Helper
         // The effect is destroyed after a fixed 1.5 seconds whether or not it has finished. If
         // tran is destroyed earlier, the effect goes with it.
         DelayCall(1.5f, delegate { 
-            UnityEngine.Object.Destroy(boom.gameObject);
+            if (boom) UnityEngine.Object.Destroy(boom.gameObject);
         });
     }
 
@@ -371,9 +368,8 @@ public class Helper
         WWW www = new WWW(FileUtil.streamingAssetPath + url);
         yield return www;
 
-        // WWW reports isDone after a failed request too, so this block also runs on errors and can
-        // cache a broken sprite.
-        if (www.isDone)
+        // A failed request caches nothing.
+        if (www.error == null || www.error.Length == 0)
         {
 
             Texture2D tex = www.textureNonReadable;
@@ -407,17 +403,17 @@ public class Helper
         {
             temp.Add(hit);
         }
-        // Sorts from the highest sortingOrder to the lowest. When either hit has no SpriteRenderer
-        // the pair counts as equal, so those hits keep no defined place.
+        // Sorts from the highest sortingOrder to the lowest. Hits without a SpriteRenderer come
+        // after all the others.
         temp.Sort(delegate(RaycastHit2D obj_left, RaycastHit2D obj_right)
         {
             if (obj_left.collider.gameObject.GetComponent<SpriteRenderer>() == null)
             {
-                return 0;
+                return obj_right.collider.gameObject.GetComponent<SpriteRenderer>() == null ? 0 : 1;
             }
             if (obj_right.collider.gameObject.GetComponent<SpriteRenderer>() == null)
             {
-                return 0;
+                return -1;
             }
             int left_order = obj_left.collider.gameObject.GetComponent<SpriteRenderer>().sortingOrder;
             int right_order = obj_right.collider.gameObject.GetComponent<SpriteRenderer>().sortingOrder;
@@ -719,6 +715,7 @@ public class Helper
         }
         else
         {
+            UnityEngine.Object.Destroy(tex);
             tex = www.texture;
         }
         return tex;

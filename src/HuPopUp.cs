@@ -552,6 +552,7 @@ public class HuPopUp : BasePopUp
     void EndRotateAct()
     {
         HideTip();
+        wave_btn_ui.enabled = false;
         RectTransform t_ = wave_btn_ui.transform as RectTransform;
         // Snaps the knob to -90 degrees, then lets it turn back over 5 s as a visual timer.
         t_.DORotate(new Vector3(0, 0, -90), 0.02f);

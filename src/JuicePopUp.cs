@@ -78,6 +78,9 @@ public class JuicePopUp : BasePopUp
     {
         base.OnClose();
         Messenger.RemoveListener(JUICE_COMPLETE, OnComplete);
+        HideTip();
+        water.DOKill();
+        AudioManager.Instance.StopMusicByGUID(flow_id);
     }
 
     /// <summary>

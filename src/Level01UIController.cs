@@ -773,7 +773,7 @@ public class Level01UIController : BaseLevelUIController
     {
         if (water_full_screen)
         {
-            Destroy(water_full_screen);
+            Destroy(water_full_screen.gameObject);
             water_full_screen = null;
         }
     }

@@ -59,7 +59,7 @@ public class Level04ViewManager : BaseLevelViewController {
 		bell_bg.DOScale (1f, 0.5f);
 		Sequence tmpS = DOTween.Sequence ();
 		tmpS.Append (bell_bg.DOLocalRotate (new Vector3(0f,0f,360f), 1f, RotateMode.FastBeyond360).SetEase (Ease.Linear));
-		tmpS.SetLoops (-1);
+		tmpS.SetLoops (-1).SetTarget (bell_bg);
 		PlayBellMusic ();
 		// The babies wake at 5 seconds and wishes start at 7; the right baby lags 1 second when
 		// waking and 3 seconds when wishing.

@@ -146,7 +146,6 @@ public class PasterController : SpriteDrag
         Vector3 speedPos = Vector3.Lerp(dragTarget.position, m_currentPosition, m_dragMoveDamp);
         if (dragType == DragType.Move)   // 直接移动
         {
-            dragTarget.position = speedPos;
             if (!isDragOriginPoint)
             {
                 m_currentPosition = m_currentPosition + m_dragOffset;
@@ -155,6 +154,7 @@ public class PasterController : SpriteDrag
             {
                 m_currentPosition = m_currentPosition + (Vector3)dragOffset;
             }
+            dragTarget.position = Vector3.Lerp(dragTarget.position, m_currentPosition, m_dragMoveDamp);
         }
         else
         {

@@ -79,7 +79,10 @@ public class Level02Tests : GameTest
         Tap(door);
         Run(3);
         Tap(p.wave_btn_ui);
-        Run(7);
+        Run(1);
+        Tap(p.wave_btn_ui); // turned again while it counts down: one countdown, the door still to open
+        Run(6);
+        Assert.True(p);
         Tap(door);
         Run(4);
     }

@@ -164,6 +164,19 @@ public class ToolKitTests : GameTest
     }
 
     [Fact]
+    public void T4_APressPicksTheHighestSpriteBeforeCollidersWithoutOne()
+    {
+        var low = Sprite<SpriteRenderer>("low", new Vector3(0, 0, 0));
+        low.sortingOrder = 1;
+        Make<BoxCollider2D>("bare").transform.position = new Vector3(0, 0, 1);
+        var top = Sprite<SpriteRenderer>("top", new Vector3(0, 0, 2));
+        top.sortingOrder = 5;
+        Make<BoxCollider2D>("bare2").transform.position = new Vector3(0, 0, 3);
+        var hits = Physics2D.RaycastAll(Vector2.zero, Vector2.zero, 0f, -1);
+        Assert.Equal(top.gameObject, Helper.SortArrayByOrderInLayer(hits)[0].collider.gameObject);
+    }
+
+    [Fact]
     public void T4_StickHandlesMoveScaleAndTurnTheSticker()
     {
         var canvas = Level(out _);
