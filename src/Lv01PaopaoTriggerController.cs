@@ -27,14 +27,14 @@ public class Lv01PaopaoTriggerController : FadeTriggerController
 		if (m_tool.name == "shower")
 		{
 			this.isAni = true;
-			SpriteRenderer spr = base.gameObject.GetComponent<SpriteRenderer>();
-			float num = spr.color.a;
+			SpriteRenderer spr = gameObject.GetComponent<SpriteRenderer>();
+			float alpha = spr.color.a;
 			// Fading out starts only when the bubbles are almost fully visible, so a half-faded
 			// layer is not faded again.
-			if (num >= 0.9f)
+			if (alpha >= 0.9f)
 			{
                 // 可见-》不可见
-                this.FadeOut(base.gameObject, this.fade_time, 0f);
+                this.FadeOut(gameObject, this.fade_time, 0f);
 
 				Helper.DelayCall(this.fade_time, delegate
 				{
@@ -59,13 +59,13 @@ public class Lv01PaopaoTriggerController : FadeTriggerController
 		else
 		{
 			this.isAni = true;
-			SpriteRenderer spriteRenderer2 = base.gameObject.GetComponent<SpriteRenderer>();
-			float num2 = spriteRenderer2.color.a;
+			SpriteRenderer spr = gameObject.GetComponent<SpriteRenderer>();
+			float alpha = spr.color.a;
 			// Fading in starts only when the bubbles are almost invisible.
-			if (num2 <= 0.1f)
+			if (alpha <= 0.1f)
 			{
                 // 不可见-》可见
-                this.FadeIn(base.gameObject, this.fade_time);
+                this.FadeIn(gameObject, this.fade_time);
 				Helper.DelayCall(this.fade_time, delegate
 				{
 					if (ctr)
