@@ -5,7 +5,7 @@ using UnityEngine.UI;
 // 勺子状态处理
 public class Level02SpoonController : MonoBehaviour
 {
-	protected Level02SpoonController.SpoonState state;
+	protected SpoonState state;
 
 	public Image spoon_hu;
 	protected bool is_final_spoon;
@@ -21,7 +21,7 @@ public class Level02SpoonController : MonoBehaviour
 		}
 	}
 
-	public Level02SpoonController.SpoonState GetSpoonState()
+	public SpoonState GetSpoonState()
 	{
 		return this.state;
 	}
@@ -39,23 +39,23 @@ public class Level02SpoonController : MonoBehaviour
 	{
 		// The sound and fill play only on a change of state; repeated calls just keep the state as
 		// Full.
-		if (this.state != Level02SpoonController.SpoonState.Full)
+		if (this.state != SpoonState.Full)
 		{
 			AudioManager.Instance.PlaySoundEffect("sound/spoon2", 1f, 0f);
 			this.spoon_hu.DOFillAmount(1f, 0.2f);
 		}
-		this.state = Level02SpoonController.SpoonState.Full;
+		this.state = SpoonState.Full;
 	}
 
 	// 勺子变空
 	public void OnChangeEmpty()
 	{
-		if (this.state != Level02SpoonController.SpoonState.Empty)
+		if (this.state != SpoonState.Empty)
 		{
 			// The spoon drains over 3 s, matching the feeding reset delay.
 			this.spoon_hu.DOFillAmount(0f, 3f);
 		}
-		this.state = Level02SpoonController.SpoonState.Empty;
+		this.state = SpoonState.Empty;
 	}
 
     public enum SpoonState
