@@ -33,14 +33,14 @@ public class FruitTriggerController : BaseTriggerController
 			img.sprite = target_img.sprite;
 			img.color = Color.white;
 			RectTransform rectTran = trans_ as RectTransform;
-			Helper.DelayCall((float)i * 0.2f, new TweenCallback(() =>
+			Helper.DelayCall(i * 0.2f, () =>
 			{
 				AudioManager.Instance.PlaySoundEffect("sound/cut", 1f, 0f);
-			}));
-			rectTran.DOAnchorPosY(rectTran.anchoredPosition.y - 100f, 0.5f).SetDelay((float)i * 0.2f).OnComplete(new TweenCallback(() =>
+			});
+			rectTran.DOAnchorPosY(rectTran.anchoredPosition.y - 100f, 0.5f).SetDelay(i * 0.2f).OnComplete(() =>
 			{
 				UnityEngine.Object.Destroy(trans_.gameObject);
-			}));
+			});
 			rectTran.DOScale(0.4f, 0.5f);
 		}
 	}
@@ -58,7 +58,7 @@ public class FruitTriggerController : BaseTriggerController
 		RectTransform tool_tran = this.m_tool.transform as RectTransform;
 		int juiceId = JuicePopUp.GetInstance().PeekId();
 		int fruit_cnt = 5;
-		Transform[] trans_all = new Transform[5];
+		Transform[] trans_all = new Transform[fruit_cnt];
 		for (int i = 0; i < fruit_cnt; i++)
 		{
 			float dx = UnityEngine.Random.Range(-20f, 20f);
@@ -73,7 +73,7 @@ public class FruitTriggerController : BaseTriggerController
 		// has loaded.
 		Image img = trans_all[0].GetComponent<Image>();
 		string url_ = string.Format("lv2/fruit_juice/shuiguo/qiepian_{0}.png", juiceId);
-		base.StartCoroutine(Helper.ChangeSpriteAsny(url_, img, 0, new Action(() =>
+		base.StartCoroutine(Helper.ChangeSpriteAsny(url_, img, 0, () =>
 		{
 			img.SetNativeSize();
 			float cap_y = 87f;
@@ -102,7 +102,7 @@ public class FruitTriggerController : BaseTriggerController
 					Image img2 = trans_all[j].GetComponent<Image>();
 					img2.sprite = img.sprite;
 					img2.SetNativeSize();
-					img2.DOFade(1f, 0.2f).SetDelay((float)j * 0.2f);
+					img2.DOFade(1f, 0.2f).SetDelay(j * 0.2f);
 				}
 			});
 			s1.AppendInterval(1.0f);
@@ -115,7 +115,7 @@ public class FruitTriggerController : BaseTriggerController
 			{
 				this.has_triggered = false;
 			});
-		}), false));
+		}, false));
 		// This event fires straight away and does not wait for the async animation.
 		Messenger.DispatchEvent("juice_popup_complete");
 		this.has_triggered = true;
