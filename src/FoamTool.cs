@@ -240,7 +240,7 @@ public class FoamTool : BaseTool
                     }
                     // Coverage is the fraction of check points holding foam; with 100 points, the
                     // first-add event fires only at 11 to 14 foams.
-                    var cur_rate = (float)foamsDictionary.Count / (float)checkData.checkPoints.Count;
+                    var cur_rate = (float)foamsDictionary.Count / checkData.checkPoints.Count;
                     if (cur_rate > 0.1f && cur_rate < 0.15f && isFirstAddFoam)
                     {
                         onFirstAdd.Invoke();

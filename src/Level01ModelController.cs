@@ -28,11 +28,7 @@ public class Level01ModelController : BaseModelController {
     /// </summary>
     public bool IsShowerClean ()
     {
-        bool b = false;
-        if (paopao_controller.IsClear () && bubble_controller.IsClear ()) {
-            b = true;
-        }
-        return b;
+        return paopao_controller.IsClear () && bubble_controller.IsClear ();
     }
 
     public void Clean ()
