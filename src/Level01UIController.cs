@@ -596,13 +596,13 @@ public class Level01UIController : BaseLevelUIController
 			Loading.Create("SelectScene");
 		});
     }
-    void EnableDrag(RectTransform tran, bool flag = true)
+    void EnableDrag(RectTransform tran, bool enable = true)
     {
 		// Slots without a UGUIDrag are skipped.
 		var drag = tran.GetComponent<UGUIDrag>();
         if (drag)
         {
-            drag.enabled = flag;
+            drag.enabled = enable;
         }
 	}
 
@@ -805,7 +805,7 @@ public class Level01UIController : BaseLevelUIController
         //检验每个水区域是否触控完,由于碰撞时机不对,使用记步器
 
         var tool = towel.GetComponent<CollisionTriggerTool>();
-        bool flag = true;
+        bool all_water_done = true;
 
         //检查是否碰撞完成
         var controller = Level01Manager.Instance.viewController.NowModelController;
@@ -816,13 +816,13 @@ public class Level01UIController : BaseLevelUIController
             var controller_ = water_col.GetComponent<BaseTriggerController>();
             if (controller_ && !controller_.IsFinish())
             {
-                flag = false;
+                all_water_done = false;
                 break;
             }
         }
 
         //通过
-        if (flag)
+        if (all_water_done)
         {
             Messenger.DispatchEvent(EVENT_STEP_COMPLETE);
         }
@@ -905,7 +905,7 @@ public class Level01UIController : BaseLevelUIController
     {
         bool complete_one = false;
         //所有工具通过才能工作
-        bool flag = true;
+        bool all_done = true;
         for (int i = 0; i < tool_contain.childCount; i++)
         {
             var item = tool_contain.GetChild(i);
@@ -913,7 +913,7 @@ public class Level01UIController : BaseLevelUIController
             var is_complete = tool.IsComplete();
             if (!is_complete)
             {
-                flag = false;
+                all_done = false;
                 break;
             }
 
@@ -958,9 +958,9 @@ public class Level01UIController : BaseLevelUIController
                 break;
             }
         }
-        flag = flag && Level01Manager.Instance.viewController.CheckShowerClean();
+        all_done = all_done && Level01Manager.Instance.viewController.CheckShowerClean();
         // Also starts all water triggers at the moment the tools finish.
-        if (flag && !all_tools_complete)
+        if (all_done && !all_tools_complete)
         {
             Level01Manager.Instance.viewController.TriggerAllWater();
             all_tools_complete = true;
@@ -1049,7 +1049,7 @@ public class Level01UIController : BaseLevelUIController
         var tran = trans as RectTransform;
         tran.SetParent(this.transform);
         // The design is shown at 35% size, placed at x 0, y 47.
-        tran.localScale = (Vector2)(new Vector2(0.35f, 0.35f));
+        tran.localScale = new Vector2(0.35f, 0.35f);
 
         var index = Level01Manager.Instance.viewController.UseModelIndex;
         var moveX = 0f;
