@@ -23,10 +23,10 @@ public class Level02Manager : GamePageManager
 	// 初始化需求序列item的数量
 	public Level02Manager()
 	{
-		List<int> a = new List<int>();
-		a.Add(1);
-		a.Add(2);
-		this.num_list = a;
+		List<int> need_ids = new List<int>();
+		need_ids.Add(1);
+		need_ids.Add(2);
+		this.num_list = need_ids;
 	}
 
 	private void Awake()
@@ -54,17 +54,17 @@ public class Level02Manager : GamePageManager
 	// 注册完成通知
 	private void AddEvent()
 	{
-		Messenger.AddListener("milk_complete", new Action(this.OnMilkComplete));
-		Messenger.AddListener("juice_complete", new Action(this.OnJuiceComplete));
-		Messenger.AddListener("burnt_complete", new Action(this.OnBurntComplete));
+		Messenger.AddListener("milk_complete", this.OnMilkComplete);
+		Messenger.AddListener("juice_complete", this.OnJuiceComplete);
+		Messenger.AddListener("burnt_complete", this.OnBurntComplete);
 	}
 
 	// 事件注销
 	private void RemoveEvent()
 	{
-		Messenger.RemoveListener("milk_complete", new Action(this.OnMilkComplete));
-		Messenger.RemoveListener("juice_complete", new Action(this.OnJuiceComplete));
-		Messenger.RemoveListener("burnt_complete", new Action(this.OnBurntComplete));
+		Messenger.RemoveListener("milk_complete", this.OnMilkComplete);
+		Messenger.RemoveListener("juice_complete", this.OnJuiceComplete);
+		Messenger.RemoveListener("burnt_complete", this.OnBurntComplete);
 	}
 
 	// 牛奶完成通知

@@ -14,14 +14,13 @@ public class Level02ModelController : BaseModelController
 	protected override void Start()
 	{
 		base.Start();
-		List<int> a = new List<int>();
 		// The queue starts as [1 or 2, 3]: a drink first, then food.
 		int item = Level02Manager.Instance.GetRandomNum();		// 关卡管理加载需求序列，初始化IDqueue
 		this.need_item_queue.Enqueue(item);		// 初始入队两个食物id
 		this.need_item_queue.Enqueue(3);
 		// Babies are staggered by model_id × 3 s, so model 0 asks at once and model 1 after 3 s.
 		int timespan = this.model_id * 3;		// 每只宝宝出现间隔
-		Helper.DelayCall((float)timespan, delegate()
+		Helper.DelayCall(timespan, delegate()
 		{
 			this.ShowWant();		// 刷新展示想要内容
 		});
@@ -85,7 +84,7 @@ public class Level02ModelController : BaseModelController
 			this.UnHappy();
 		});
 		int id = this.PeekId();		// 查看队头item
-		string[] c = new string[]
+		string[] want_names = new string[]
 		{
 			"milk_want",
 			"juice_want",
@@ -93,7 +92,7 @@ public class Level02ModelController : BaseModelController
 		};
 		// The ids are 1-based, so id 1 maps to "milk_want". This also renames the baby object
 		// itself.
-		base.name = c[id - 1];
+		base.name = want_names[id - 1];
 		string path = base.name;
 		GameObject newthing = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>(path));
 		newthing.transform.SetParent(this.want_contain);
