@@ -52,13 +52,7 @@ public class PinTuPopUp : BasePopUp
     /// </summary>
     public virtual bool IsPinTuComplete()
     {
-        bool flag = false;
-        if (tool_contain.childCount <= 0)
-        {
-            flag = true;
-        }
-
-        return flag;
+        return tool_contain.childCount <= 0;
     }
 
     public void CheckPinTuComplete()
