@@ -55,10 +55,10 @@ public class Level03UIController : BaseLevelUIController
         clean_tool.gameObject.SetActive(false);
 
         sec_bar_btn.onTouchClick.AddListener(OnClickGou);
-        RectTransform transform = sec_bar_btn.transform as RectTransform;
+        RectTransform btn_rect = sec_bar_btn.transform as RectTransform;
         // The tick button's x is recomputed through Helper.FloatP with 219 before first display.
-        float x = Helper.FloatP(transform.anchoredPosition.x, 219f);
-        transform.anchoredPosition = new Vector2(x, transform.anchoredPosition.y);
+        float x = Helper.FloatP(btn_rect.anchoredPosition.x, 219f);
+        btn_rect.anchoredPosition = new Vector2(x, btn_rect.anchoredPosition.y);
 
         Level03Manager.Instance.PlayLevelVo(6);
     }
@@ -75,8 +75,8 @@ public class Level03UIController : BaseLevelUIController
         // untracked list counts as finished.
         foreach (var item in behaviour.colliders)
         {
-            var temp = item.GetComponent<BaseTriggerController>();
-            if (temp && temp.IsFinish() == false)
+            var trigger = item.GetComponent<BaseTriggerController>();
+            if (trigger && trigger.IsFinish() == false)
             {
                 result = false;
                 break;
@@ -134,8 +134,7 @@ public class Level03UIController : BaseLevelUIController
 
         // Tools 0 and 1 belong to one baby, 2 and 3 to the other; the array must hold at least
         // four entries.
-        bool result0 = false;
-        result0 = safe_dai_tools[0].IsComplete() && safe_dai_tools[1].IsComplete();
+        bool result0 = safe_dai_tools[0].IsComplete() && safe_dai_tools[1].IsComplete();
         bool result1 = safe_dai_tools[2].IsComplete() && safe_dai_tools[3].IsComplete();
 
         if (result0)
@@ -218,8 +217,8 @@ public class Level03UIController : BaseLevelUIController
         bool result = true;
         foreach (var item in behaviour.colliders)
         {
-            var temp = item.GetComponent<BaseTriggerController>();
-            if (temp && temp.IsFinish() == false)
+            var trigger = item.GetComponent<BaseTriggerController>();
+            if (trigger && trigger.IsFinish() == false)
             {
                 result = false;
                 break;
