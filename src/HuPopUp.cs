@@ -127,9 +127,9 @@ public class HuPopUp : BasePopUp
         // Button sprites follow child order: child i uses xuanze_(i+1).
         for (int i = 0; i < bowl_style_contain.childCount; i++)
         {
-            Transform t_ = bowl_style_contain.GetChild(i);
+            Transform t_btn = bowl_style_contain.GetChild(i);
             string t_img_path = string.Format("lv2/zuohuhu/xuanze_{0}.png", i + 1);
-            t_.GetComponent<Image>().sprite = loadedSprite[t_img_path];
+            t_btn.GetComponent<Image>().sprite = loadedSprite[t_img_path];
         }
     }
 
@@ -553,10 +553,10 @@ public class HuPopUp : BasePopUp
     {
         HideTip();
         wave_btn_ui.enabled = false;
-        RectTransform t_ = wave_btn_ui.transform as RectTransform;
+        RectTransform t_knob = wave_btn_ui.transform as RectTransform;
         // Snaps the knob to -90 degrees, then lets it turn back over 5 s as a visual timer.
-        t_.DORotate(new Vector3(0, 0, -90), 0.02f);
-        t_.DORotate(new Vector3(0, 0, 0), 5f).SetDelay(0.1f);
+        t_knob.DORotate(new Vector3(0, 0, -90), 0.02f);
+        t_knob.DORotate(new Vector3(0, 0, 0), 5f).SetDelay(0.1f);
 
         string anniu_sound_id = AudioManager.Instance.PlayMusic("sound/oven_working", 1, true);
         Helper.DelayCall(5f, ()=>
@@ -573,8 +573,8 @@ public class HuPopUp : BasePopUp
 
     void UpdateWaveTimeUI()
     {
-        string t_ = string.Format("lv2/zuohuhu/weibolu/weishuzi_{0}.png", wave_time + 1);
-        StartCoroutine(Helper.ChangeSpriteAsny(t_, wave_time_img, 0, null));
+        string t_path = string.Format("lv2/zuohuhu/weibolu/weishuzi_{0}.png", wave_time + 1);
+        StartCoroutine(Helper.ChangeSpriteAsny(t_path, wave_time_img, 0, null));
     }
 
     /// <summary>
@@ -598,8 +598,7 @@ public class HuPopUp : BasePopUp
     void ChangeBgWave()
     {
         Image bg_img = bottom_tran.GetComponent<Image>();
-        string t_img = "lv2/zuohuhu/beijin1.png";
-        bg_img.sprite = loadedSprite[t_img];
+        bg_img.sprite = loadedSprite["lv2/zuohuhu/beijin1.png"];
         ShowBottomBg();
     }
 
@@ -734,18 +733,8 @@ public class HuPopUp : BasePopUp
 
         HuAniTriggerController main_pao_ani = wan_tran.GetComponent<HuAniTriggerController>();
         main_pao_ani.StopAni();
-        bool is_ok = false;
 
         if (percent_bar >= 1f)
-        {
-            is_ok = true;
-        }
-        else
-        {
-            is_ok = false;
-        }
-
-        if (is_ok == true)
              Messenger.DispatchEvent(BURNT_COMPLETE);
 
     }
@@ -877,9 +866,9 @@ public class HuPopUp : BasePopUp
         float[] t_x_pos = new float[4] { -120f, 108f, -120f, 120f };
         for (int i = 0; i < bowl_style_contain.childCount; i++)
         {
-            RectTransform t_ = bowl_style_contain.GetChild(i) as RectTransform;
+            RectTransform t_btn = bowl_style_contain.GetChild(i) as RectTransform;
 
-            t_.DOAnchorPosX(t_x_pos[i], 0.4f).SetEase(Ease.OutBack);
+            t_btn.DOAnchorPosX(t_x_pos[i], 0.4f).SetEase(Ease.OutBack);
         }
     }
 
@@ -889,9 +878,9 @@ public class HuPopUp : BasePopUp
         float[] t_x_pos = new float[4] { -407f, 431f, -406f, 427f };
         for (int i = 0; i < bowl_style_contain.childCount; i++)
         {
-            RectTransform t_ = bowl_style_contain.GetChild(i) as RectTransform;
+            RectTransform t_btn = bowl_style_contain.GetChild(i) as RectTransform;
 
-            t_.DOAnchorPosX(t_x_pos[i], 0.8f).SetEase(Ease.OutBack);
+            t_btn.DOAnchorPosX(t_x_pos[i], 0.8f).SetEase(Ease.OutBack);
         }
 
         // Advances only after the 0.8 s slide-out has finished.
