@@ -182,10 +182,8 @@ public class Level01ViewController : BaseLevelViewController
 	}
 
 	public bool CheckShowerClean(){
-		bool flag = false;
 		// Both babies must report clean before the shower step counts as done.
-		flag =left_model.GetComponent<Level01ModelController>().IsShowerClean() && right_model.GetComponent<Level01ModelController>().IsShowerClean();
-		return flag;
+		return left_model.GetComponent<Level01ModelController>().IsShowerClean() && right_model.GetComponent<Level01ModelController>().IsShowerClean();
 	}
 
 	public void TriggerAllWater(){
