@@ -64,8 +64,7 @@ public class Level04ModelController : BaseModelController {
 	{
 		float scale = think_bubble.localScale.x;
 		// The bubble grows to 1.5, so 0.9 means it is well into or past its grow-in.
-		bool ret = scale >= 0.9f ? true : false;
-		return ret;
+		return scale >= 0.9f;
 	}
 
 	public override void UnHappy ()
@@ -94,25 +93,18 @@ public class Level04ModelController : BaseModelController {
 
 	public bool CheckCanUseNaizui(int naizui_type)
 	{
-		bool ret = false;
-		ret = need_id == naizui_type ? true : false;
-		return ret;
+		return need_id == naizui_type;
 	}
 
 	public bool CheckCanUseToy(int toy_type)
 	{
-		bool ret = false;
-		ret = need_id == toy_type ? true : false;
-		return ret;
+		return need_id == toy_type;
 	}
 
 	public bool CheckCanUseBook()
 	{
-		bool ret = false;
-		ret = need_id == 5 ? true : false;
 		// The book is refused while the bubble is still shrinking or growing.
-		ret = ret && IsThinkBubbleBig ();
-		return ret;
+		return need_id == 5 && IsThinkBubbleBig ();
 	}
 
 
@@ -136,7 +128,6 @@ public class Level04ModelController : BaseModelController {
     }
 
     protected string GetUrlById(int id) {
-        string ret = "Lv4/8_2.png";
         string[] urls = new string[]{
             "Lv4/8_2.png",
             "Lv4/8_4.png",  
@@ -146,8 +137,7 @@ public class Level04ModelController : BaseModelController {
 			"Lv4/10_1.png"
 		};
 		// id must be 1 to 6; 7 never reaches here because NextTool sends it to TuNai first.
-		ret = urls[id - 1];
-        return ret;
+		return urls[id - 1];
     }
 
    
