@@ -11,12 +11,8 @@ public class BabyBedPopUp : PinTuPopUp {
 	/// <returns><c>true</c>, if pin tu complete was ised, <c>false</c> otherwise.</returns>
 	public override bool IsPinTuComplete ()
 	{
-		bool ret = false;
 		// The puzzle counts as complete when at most one child is left in the piece container.
-		if (tool_contain.childCount <= 1) {
-			ret = true;
-		}
-		return ret;
+		return tool_contain.childCount <= 1;
 	}
 
     protected override void OnPinTuComplete()

@@ -37,8 +37,7 @@ public abstract class BaseTouchTrigger : MonoBehaviour
     }
     bool IsMaxContact()
     {
-        var b = contact_index >= TIMES_CONTACT ? true : false;
-        return b;
+        return contact_index >= TIMES_CONTACT;
     }
     /// <summary>
     /// 当到达最大触摸数量
