@@ -23,27 +23,27 @@ public class CutTriggerController : BaseTriggerController
 	{
 		UnityEngine.Debug.Log("OnMaxContact~~~");
 		this.isFinish = true;
-		object obj = "luopo";
+		object spritePrefix = "luopo";
 		// ItemId picks the sprite prefix. An id outside 1-6 keeps the default "luopo".
 		switch (HuPopUp.GetInstance().ItemId)
 		{
 		case 1:
-			obj = "luopo";
+			spritePrefix = "luopo";
 			break;
 		case 2:
-			obj = "nangua";
+			spritePrefix = "nangua";
 			break;
 		case 3:
-			obj = "xilanhua";
+			spritePrefix = "xilanhua";
 			break;
 		case 4:
-			obj = "niuyou";
+			spritePrefix = "niuyou";
 			break;
 		case 5:
-			obj = "pingguo";
+			spritePrefix = "pingguo";
 			break;
 		case 6:
-			obj = "tudou";
+			spritePrefix = "tudou";
 			break;
 		}
 		UGUIDrag drag = this.m_tool.GetComponent<UGUIDrag>();
@@ -52,12 +52,12 @@ public class CutTriggerController : BaseTriggerController
 			drag.enabled = false;
 			// Drag is turned back on after 1s, which is well before the sequence ends. The knife
 			// can therefore be grabbed again while it is still animating.
-			Helper.DelayCall(1.0f, new TweenCallback(() =>
+			Helper.DelayCall(1.0f, () =>
 			{
 				drag.enabled = true;
-			}));
+			});
 			Sequence s = DOTween.Sequence();
-			this.m_tool.transform.localPosition = base.transform.localPosition;
+			this.m_tool.transform.localPosition = transform.localPosition;
 			// Item 1 plays six slices, item 2 plays four, and every other item plays five. all_img
 			// must hold at least cnt child Images, or indexing all_img[i - 1] throws.
 			int cnt = HuPopUp.GetInstance().ItemId == 1 ? 6 : HuPopUp.GetInstance().ItemId == 2 ? 4 : 5;
@@ -94,8 +94,7 @@ public class CutTriggerController : BaseTriggerController
 			float scale = 1.5f;
 			for (int i = 1; i <= cnt; i++)
 			{
-				int _i = i;
-				string url = string.Format("lv2/zuohuhu/qiecai/cut/{0}_{1}.png", obj, _i);
+				string url = string.Format("lv2/zuohuhu/qiecai/cut/{0}_{1}.png", spritePrefix, i);
 				Image img = this.all_img[i - 1];
 				// Each slice moves the knife further left along the same row. For item 1 the x
 				// positions are 41, 21, 1, -19, -39 and -59.
@@ -110,10 +109,10 @@ public class CutTriggerController : BaseTriggerController
 				{
 					// The sprite swap is queued after the knife scales back down, so each piece
 					// changes only once its cut has finished.
-					base.StartCoroutine(Helper.ChangeSpriteAsny(url, img, 0, new Action(() =>
+					base.StartCoroutine(Helper.ChangeSpriteAsny(url, img, 0, () =>
 					{
 						img.SetNativeSize();
-					}), false));
+					}, false));
 				});
 			}
 			s.AppendCallback(() =>
