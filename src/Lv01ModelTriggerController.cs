@@ -13,20 +13,20 @@ public class Lv01ModelTriggerController : BaseTriggerController
 		Right
 	}
 
-	public Lv01ModelTriggerController.Direct dir;
+	public Direct dir;
 
 	// 触发回调
 	public override void OnMaxContact()
 	{
 		// Right-hand babies jump to x = 2.13; left ones keep the default -0.7. x is never reset,
 		// so once set to Right it stays there.
-		if (dir == Lv01ModelTriggerController.Direct.Right)
+		if (dir == Direct.Right)
 		{
 			x = 2.13f;
 		}
 		// Dragging is turned off for good so the baby stays in the tub after the jump.
-		SpriteDrag component = this.m_tool.GetComponent<SpriteDrag>();
-		component.enabled = false;
+		SpriteDrag drag = this.m_tool.GetComponent<SpriteDrag>();
+		drag.enabled = false;
 		float scale = 0.6948001f;
 		Sequence seq = DOTween.Sequence();
 		Helper.RandomBabyHappy();
@@ -53,13 +53,13 @@ public class Lv01ModelTriggerController : BaseTriggerController
 			Messenger.DispatchEvent("lv01_step_complete");
 		});
 		Level01Manager.Instance.viewController.DownBabyContain();
-		Level01ModelController component2 = this.m_tool.GetComponent<Level01ModelController>();
-		if (component2)
+		Level01ModelController model = this.m_tool.GetComponent<Level01ModelController>();
+		if (model)
 		{
-			component2.ChangeZorderToWash();
+			model.ChangeZorderToWash();
 			// ChangeDir takes the enum's int value, so Left is 0 and Right is 1.
-			component2.ChangeDir((int)this.dir);
-			component2.Happy(false);
+			model.ChangeDir((int)this.dir);
+			model.Happy(false);
 		}
 	}
 }
