@@ -14,16 +14,16 @@ public class HuTriggerController : BaseTriggerController
 		{
 			return;
 		}
-		Level02SpoonController component = this.m_tool.GetComponent<Level02SpoonController>();
+		Level02SpoonController spoon = this.m_tool.GetComponent<Level02SpoonController>();
 
 		// 检测状态
-		if (component.GetSpoonState() == Level02SpoonController.SpoonState.Full)
+		if (spoon.GetSpoonState() == Level02SpoonController.SpoonState.Full)
 		{
 			return;
 		}
 
 		// 勺子状态切换为满
-		component.OnChangeFull();
+		spoon.OnChangeFull();
 
 		// 累加接触次数，缩小hu
 		this.contact_index++;
@@ -34,23 +34,23 @@ public class HuTriggerController : BaseTriggerController
 			0.6f,
 			0f
 		};
-		float num = sizes[this.contact_index];
-		Transform child = Helper.GetChildByName(base.transform, "hu");
+		float scale = sizes[this.contact_index];
+		Transform child = Helper.GetChildByName(transform, "hu");
 
 		// hu消失逻辑
-		if (this.contact_index >= 3)
+		if (this.contact_index >= MAX_CONTACT_INDEX)
 		{
 			if (child)
 			{
 				child.GetComponent<SpriteRenderer>().DOFade(0f, 1f);
-				child.DOScale(num, 1f);
+				child.DOScale(scale, 1f);
 			}
-			component.IsFinalSpoon = true;
+			spoon.IsFinalSpoon = true;
 			this.contact_index = 0;
 		}
 		else if (child)
 		{
-			child.DOScale(num, 1f);
+			child.DOScale(scale, 1f);
 		}
 	}
 }
