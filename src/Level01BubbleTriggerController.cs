@@ -50,10 +50,10 @@ public class Level01BubbleTriggerController : FadeTriggerController
 		if (m_tool.name == "shower") {
 			isShowAni = true;
 			SpriteRenderer sr = gameObject.GetComponent<SpriteRenderer> ();
-			float a = sr.color.a;
+			float alpha = sr.color.a;
 			// The shower rinses only foam that is almost fully visible (alpha 0.9 or more), so
 			// foam still fading in cannot be washed off.
-			if (a >= 0.9f) {
+			if (alpha >= 0.9f) {
 				FadeOut (sr.gameObject, fade_time);
 				Helper.DelayCall (fade_time, ()=>{
 					if (ctr) {

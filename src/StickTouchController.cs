@@ -32,8 +32,7 @@ public class StickTouchController : MonoBehaviour
         if (isFirstDown)
         {
             var image = testImg.GetComponent<Image>();
-            var s = sr.sprite;
-            image.sprite = s;
+            image.sprite = sr.sprite;
             isFirstDown = false;
         }
 
