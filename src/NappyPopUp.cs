@@ -379,16 +379,16 @@ public class NappyPopUp : BasePopUp
         } ));
     }
 
-    void EnableRedudant(bool flag)
+    void EnableRedudant(bool enable)
     {
         // Slots 12 to 15 exist only for the 16-icon tools; the content width and offset are set to
         // match.
         for(int i = 12; i <= 15; i++)
         {
             Transform child = icon_parent.GetChild(i);
-            child.gameObject.SetActive(flag);
+            child.gameObject.SetActive(enable);
         }
-        if(flag)
+        if(enable)
         {
             icon_parent.anchoredPosition = new Vector2(-976,icon_parent.anchoredPosition.y);
             RectTransform content_tran = icon_parent.parent as RectTransform;
