@@ -7,25 +7,25 @@ using UnityEngine.UI;
 public class Level02ModelTriggerController : BaseTriggerController
 {
 	protected bool has_contact;
-	protected Level02ModelTriggerController.TriggerState state;
+	protected TriggerState state;
 	public Level02ModelController controller;
-	public Level02ModelTriggerController.BabyDir dir;
+	public BabyDir dir;
 	private int spoon_index = 1;	// 当前第几勺
 	private const int MAX_SPOON_INDEX = 3;
 
 	protected override void Start()
 	{
 		base.Start();
-		Messenger.AddListener("milk_complete", new Action(this.OnMilkComplete));
-		Messenger.AddListener("juice_complete", new Action(this.OnJuiceComplete));
-		Messenger.AddListener("burnt_complete", new Action(this.OnBurntComplete));
+		Messenger.AddListener("milk_complete", this.OnMilkComplete);
+		Messenger.AddListener("juice_complete", this.OnJuiceComplete);
+		Messenger.AddListener("burnt_complete", this.OnBurntComplete);
 	}
 
 	private void OnDestroy()
 	{
-		Messenger.RemoveListener("milk_complete", new Action(this.OnMilkComplete));
-		Messenger.RemoveListener("juice_complete", new Action(this.OnJuiceComplete));
-		Messenger.RemoveListener("burnt_complete", new Action(this.OnBurntComplete));
+		Messenger.RemoveListener("milk_complete", this.OnMilkComplete);
+		Messenger.RemoveListener("juice_complete", this.OnJuiceComplete);
+		Messenger.RemoveListener("burnt_complete", this.OnBurntComplete);
 	}
 
 
@@ -59,14 +59,14 @@ public class Level02ModelTriggerController : BaseTriggerController
 
 	private void OnTweenAction(UGUIDrag m_drag)
 	{
-		Level02SpoonController component = this.m_tool.GetComponent<Level02SpoonController>();
-		if (component && component.IsFinalSpoon)
+		Level02SpoonController spoon_controller = this.m_tool.GetComponent<Level02SpoonController>();
+		if (spoon_controller && spoon_controller.IsFinalSpoon)
 		{
 			Level02Manager.Instance.uiController.ResetBurnt();
-			component.IsFinalSpoon = false;
+			spoon_controller.IsFinalSpoon = false;
 		}
 		// The handler removes itself, so it runs once for each tween.
-		m_drag.OnTweenOverAction -= new Action<UGUIDrag>(this.OnTweenAction);
+		m_drag.OnTweenOverAction -= this.OnTweenAction;
 	}
 
 	// 宝宝接触工具回调
@@ -87,7 +87,7 @@ public class Level02ModelTriggerController : BaseTriggerController
 		{
 			float y = -100f;
 			// Dir 0 (left) and dir 1 (right) use separate screen ranges for where the tool lands.
-			float x = ((int)this.dir == 0) ? Helper.FloatP(168f, 268f) : Helper.FloatP(458f, 550f);
+			float x = (this.dir == BabyDir.Left) ? Helper.FloatP(168f, 268f) : Helper.FloatP(458f, 550f);
 			float angle = 0f;
 			if (id == 2)		// juice
 			{
@@ -99,7 +99,7 @@ public class Level02ModelTriggerController : BaseTriggerController
             if (spoon_controller)		// spoon特性
             {
                 y = Helper.FloatP(54f, 54f);
-                x = ((int)this.dir == 0) ? -66f : 222f;
+                x = (this.dir == BabyDir.Left) ? -66f : 222f;
                 if (spoon_controller.GetSpoonState() != Level02SpoonController.SpoonState.Full)
                 {
                     return;
@@ -117,7 +117,7 @@ public class Level02ModelTriggerController : BaseTriggerController
 			}
             if (id == 1)
 			{
-				x = ((int)this.dir == 0) ? Helper.FloatP(235f, 328f) : Helper.FloatP(510f, 614f);
+				x = (this.dir == BabyDir.Left) ? Helper.FloatP(235f, 328f) : Helper.FloatP(510f, 614f);
 				y = -89f;
 				angle = 30f;
 			}
@@ -161,19 +161,18 @@ public class Level02ModelTriggerController : BaseTriggerController
 				spoon_controller.OnChangeEmpty();
 				// Each spoon adds one third: spoon 1 fills 0.33, spoon 2 fills 0.67, spoon 3 fills
 				// 1.
-				Level02Manager.Instance.uiController.ShowBarPercent((int)this.dir, (float)this.spoon_index / 3f, 3f);
+				Level02Manager.Instance.uiController.ShowBarPercent((int)this.dir, (float)this.spoon_index / MAX_SPOON_INDEX, 3f);
 			}
 			else
 			{
 				Level02Manager.Instance.uiController.ShowBarPercent((int)this.dir, 1f, 3f);
 			}
-			float num3 = 3f;
 			// Removing before adding keeps one subscription even when contacts repeat.
-			drag.OnTweenOverAction -= new Action<UGUIDrag>(this.OnTweenAction);
-			drag.OnTweenOverAction += new Action<UGUIDrag>(this.OnTweenAction);
+			drag.OnTweenOverAction -= this.OnTweenAction;
+			drag.OnTweenOverAction += this.OnTweenAction;
 
             // 延时复位
-            Helper.DelayCall(num3, delegate ()
+            Helper.DelayCall(3f, delegate ()
 			{
 				drag.enabled = true;
 				drag.BackPosition();
@@ -181,7 +180,7 @@ public class Level02ModelTriggerController : BaseTriggerController
 				this.controller.NormalFace();
 				Level02Manager.Instance.viewController.ResetTriggerState();
 				// The third spoon finishes the food need; the count is reset for the next bowl.
-				if (spoon_controller && this.spoon_index >= 3)	// hu吃完
+				if (spoon_controller && this.spoon_index >= MAX_SPOON_INDEX)	// hu吃完
 				{
 					this.controller.HideWant();
 					Level02Manager.Instance.uiController.HideBar((int)this.dir);
@@ -231,37 +230,37 @@ public class Level02ModelTriggerController : BaseTriggerController
 		{
 		case 1:
 			MilkPopUp milkPopUp = BasePopUp.Show<MilkPopUp>("MilkPopUp", null);
-			Messenger.AddListener("milk_complete", new Action(this.OnMilkComplete));
+			Messenger.AddListener("milk_complete", this.OnMilkComplete);
 			break;
 		case 2:
 			JuicePopUp juicePopUp = BasePopUp.Show<JuicePopUp>("JuicePopUp", null);
-			Messenger.AddListener("juice_complete", new Action(this.OnJuiceComplete));
+			Messenger.AddListener("juice_complete", this.OnJuiceComplete);
 			break;
 		case 3:
 			HuPopUp huPopUp = BasePopUp.Show<HuPopUp>("HuPopUp", null);
-			Messenger.AddListener("burnt_complete", new Action(this.OnBurntComplete));
+			Messenger.AddListener("burnt_complete", this.OnBurntComplete);
 			break;
 		}
 	}
 
 	private void OnMilkComplete()
 	{
-		this.state = Level02ModelTriggerController.TriggerState.Drink;
+		this.state = TriggerState.Drink;
 	}
 
 	private void OnJuiceComplete()
 	{
-		this.state = Level02ModelTriggerController.TriggerState.Drink;
+		this.state = TriggerState.Drink;
 	}
 
 	private void OnBurntComplete()
 	{
-		this.state = Level02ModelTriggerController.TriggerState.Drink;
+		this.state = TriggerState.Drink;
 	}
 
 	public void ResetState()
 	{
-		this.state = Level02ModelTriggerController.TriggerState.Normal;
+		this.state = TriggerState.Normal;
 	}
 
 	public enum BabyDir
