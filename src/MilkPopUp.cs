@@ -39,25 +39,25 @@ public class MilkPopUp : BasePopUp
         Messenger.AddListener(MILK_COMPLETE, OnComplete);
         // Steps are enqueued in groups of three: start action, check, completion action. The
         // queues must stay the same length or the steps fall out of step.
-        origin_condition_queue.Enqueue(new Action(ShowEmptyBottle));
-        complete_condition_queue.Enqueue(new Action(CheckEmptyBottleClick));
-        complete_act_queue.Enqueue(new Action(WaterBottleIn));
+        origin_condition_queue.Enqueue(ShowEmptyBottle);
+        complete_condition_queue.Enqueue(CheckEmptyBottleClick);
+        complete_act_queue.Enqueue(WaterBottleIn);
 
-        origin_condition_queue.Enqueue(new Action(() =>
-        {}));
-        complete_condition_queue.Enqueue(new Action(() =>
-        { }));
-        complete_act_queue.Enqueue(new Action(WaterBottleOut));
+        origin_condition_queue.Enqueue(() =>
+        {});
+        complete_condition_queue.Enqueue(() =>
+        { });
+        complete_act_queue.Enqueue(WaterBottleOut);
 
-        origin_condition_queue.Enqueue(new Action(MilkPowderIn));
-        complete_condition_queue.Enqueue(new Action(() =>
-        {}));
-        complete_act_queue.Enqueue(new Action(MilkPowderOut));
+        origin_condition_queue.Enqueue(MilkPowderIn);
+        complete_condition_queue.Enqueue(() =>
+        {});
+        complete_act_queue.Enqueue(MilkPowderOut);
 
-        origin_condition_queue.Enqueue(new Action(EnableMilkBottleShake));
-        complete_condition_queue.Enqueue(new Action(() =>
-        {}));
-        complete_act_queue.Enqueue(new Action(OnAllComplete));
+        origin_condition_queue.Enqueue(EnableMilkBottleShake);
+        complete_condition_queue.Enqueue(() =>
+        {});
+        complete_act_queue.Enqueue(OnAllComplete);
 
         StartCoroutine(StartGame());
     }
