@@ -343,10 +343,7 @@ public class BaseLevelUIController : MonoBehaviour
 	/// </summary>
 	public bool IsGray(Image img)
 	{
-		bool ret = false;
-		ret = img.material == grayMaterial;
-
-		return ret;
+		return img.material == grayMaterial;
 	}
 
 	public void TurnNormalMaterial(GameObject obj)

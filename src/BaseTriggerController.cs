@@ -53,8 +53,7 @@ public abstract class BaseTriggerController : MonoBehaviour
     /// </summary>
     public bool IsMaxContact()
     {
-        var b = tool_contact_times >= MAX_CONTACT_TIME ? true : false;
-        return b;
+        return tool_contact_times >= MAX_CONTACT_TIME;
     }
 
     public void AddContactTime()

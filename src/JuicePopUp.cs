@@ -330,8 +330,7 @@ public class JuicePopUp : BasePopUp
     /// </summary>
     public int PeekId()
     {
-        int result = now_id;
-        return result;
+        return now_id;
     }
 
     /// <summary>
