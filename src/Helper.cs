@@ -36,7 +36,7 @@ public class Helper
         // Width over height, so portrait screens fall below 1. A 1080x1920 phone gives 0.5625 and
         // counts as PHONE; a 1536x2048 tablet gives 0.75 and counts as PAD. Every landscape screen
         // counts as PAD.
-        float scale = (float)Screen.width / (float)Screen.height;
+        float scale = (float)Screen.width / Screen.height;
         if(scale <= 0.74f)
         {
             platform = PlatForm.PHONE;

@@ -11,7 +11,7 @@ public class NappyTriggerController : BaseTriggerController
 		{
 			return;
 		}
-		BaseModelController ctr = base.GetComponentInParent<BaseModelController>();
+		BaseModelController ctr = GetComponentInParent<BaseModelController>();
 		if (ctr)
 		{
 			ctr.UnHappy();

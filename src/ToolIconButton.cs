@@ -135,13 +135,13 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
         if (m_tg) m_tg.interactable = true;
         m_lockImg = null;
     }
-    private void OnToggleChange(bool flag)
+    private void OnToggleChange(bool isOn)
     {
         // Fires only on the change to on; turning off or reselecting the same state does nothing.
-        if (flag && m_tg_default != flag)
+        if (isOn && m_tg_default != isOn)
         {
             onClickEvent.Invoke();
         }
-        m_tg_default = flag;
+        m_tg_default = isOn;
     }
 }
