@@ -19,7 +19,7 @@ public class BBOilToolController : BaseToolController
 		base.OnPickUp ();
 		string res_path = "lv1/tools/baby-oil_3.png";
 		// Sprite "_3" is shown while held and "_2" after the drop.
-		StartCoroutine (Helper.ChangeSpriteAsny (res_path, tool,0,null,false));
+		StartCoroutine (Helper.ChangeSpriteAsync (res_path, tool,0,null,false));
 	}
 
 	public override void OnDropDown ()
@@ -41,6 +41,6 @@ public class BBOilToolController : BaseToolController
 		}
 
 		string res_path = "lv1/tools/baby-oil_2.png";
-		StartCoroutine (Helper.ChangeSpriteAsny (res_path, tool,0,null,false));
+		StartCoroutine (Helper.ChangeSpriteAsync (res_path, tool,0,null,false));
 	}
 }

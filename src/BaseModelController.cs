@@ -58,7 +58,7 @@ public class BaseModelController : MonoBehaviour
         FaceController face = GetComponentInChildren<FaceController>();
         if (face)
         {
-            face.PlayTeerParticle();
+            face.PlayTearParticle();
         }
     }
 

@@ -19,7 +19,7 @@ public class BathCreamController : MonoBehaviour
     {
         string file = "lv1/bath/myulu/muyulu_3.png";
 
-        StartCoroutine(Helper.ChangeSpriteAsny(file,cap));
+        StartCoroutine(Helper.ChangeSpriteAsync(file,cap));
 
     }
 
@@ -27,7 +27,7 @@ public class BathCreamController : MonoBehaviour
     {
         string file = "lv1/bath/myulu/muyulu_2.png";
 
-        StartCoroutine(Helper.ChangeSpriteAsny(file, cap));
+        StartCoroutine(Helper.ChangeSpriteAsync(file, cap));
     }	
 	// Update is called once per frame
 	void Update ()

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -23,7 +22,7 @@ public class CutTriggerController : BaseTriggerController
 	{
 		UnityEngine.Debug.Log("OnMaxContact~~~");
 		this.isFinish = true;
-		object spritePrefix = "luopo";
+		string spritePrefix = "luopo";
 		// ItemId picks the sprite prefix. An id outside 1-6 keeps the default "luopo".
 		switch (HuPopUp.GetInstance().ItemId)
 		{
@@ -109,7 +108,7 @@ public class CutTriggerController : BaseTriggerController
 				{
 					// The sprite swap is queued after the knife scales back down, so each piece
 					// changes only once its cut has finished.
-					base.StartCoroutine(Helper.ChangeSpriteAsny(url, img, 0, () =>
+					base.StartCoroutine(Helper.ChangeSpriteAsync(url, img, 0, () =>
 					{
 						img.SetNativeSize();
 					}, false));

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class FaceController : MonoBehaviour
 {
-    public void PlayTeerParticle()
+    public void PlayTearParticle()
     {
         foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
         {
@@ -13,7 +13,7 @@ public class FaceController : MonoBehaviour
         }
     }
 
-    public void StopTeerParticle()
+    public void StopTearParticle()
     {
         foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
         {

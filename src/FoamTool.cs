@@ -19,7 +19,7 @@ public class FoamTool : BaseTool
     public UnityEvent onFirstClean;
     public UnityEvent onFirstAdd;
     public bool isAddAllFoam;
-    private bool isFirstRmoveFoam = true;
+    private bool isFirstRemoveFoam = true;
     private bool isFirstAddFoam = true;
     [Header("Sound Effect")]
     public AudioClip addFoamSound;
@@ -110,7 +110,7 @@ public class FoamTool : BaseTool
             // removed, so those may animate a second time.
             for (int i = 0; i < foamAddContainer.childCount; i++)
             {
-                RemoveFoarmAnim(foamAddContainer.GetChild(i));
+                RemoveFoamAnim(foamAddContainer.GetChild(i));
             }
         }
         ClearFoamData();
@@ -182,7 +182,7 @@ public class FoamTool : BaseTool
         {
             for (int i = 0; i < foamAddContainer.childCount; i++)
             {
-                RemoveFoarmAnim(foamAddContainer.GetChild(i));
+                RemoveFoamAnim(foamAddContainer.GetChild(i));
             }
             if (BaseTool.currentTool != null && BaseTool.currentTool is FoamTool)
             {
@@ -274,7 +274,7 @@ public class FoamTool : BaseTool
             {
                 if (Vector2.Distance(toolPos, zonePoint) < radius)
                 {
-                    RemoveFoarmAnim(foamsDictionary[pointName]);
+                    RemoveFoamAnim(foamsDictionary[pointName]);
                     // The entry is removed at once so the foam counts as gone while its animation
                     // still runs.
                     foamsDictionary.Remove(pointName);
@@ -285,16 +285,16 @@ public class FoamTool : BaseTool
 
     public void ResetFirstRemoveFoam()
     {
-        isFirstRmoveFoam = true;
+        isFirstRemoveFoam = true;
     }
 
-    private void RemoveFoarmAnim(Transform foam)
+    private void RemoveFoamAnim(Transform foam)
     {
         // The first-clean event fires once until ResetFirstRemoveFoam is called, even across
         // Reset.
-        if (isFirstRmoveFoam)
+        if (isFirstRemoveFoam)
         {
-            isFirstRmoveFoam = false;
+            isFirstRemoveFoam = false;
             onFirstClean.Invoke();
         }
 

@@ -73,7 +73,7 @@ public class FruitTriggerController : BaseTriggerController
 		// has loaded.
 		Image img = trans_all[0].GetComponent<Image>();
 		string url_ = string.Format("lv2/fruit_juice/shuiguo/qiepian_{0}.png", juiceId);
-		base.StartCoroutine(Helper.ChangeSpriteAsny(url_, img, 0, () =>
+		base.StartCoroutine(Helper.ChangeSpriteAsync(url_, img, 0, () =>
 		{
 			img.SetNativeSize();
 			float cap_y = 87f;

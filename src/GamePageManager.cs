@@ -189,7 +189,7 @@ public abstract class GamePageManager : BasePageManager
     }
 
     //撕腊片
-    public void CheckWaxPapterComplete()
+    public void CheckWaxPaperComplete()
     {
     }
 

@@ -203,7 +203,7 @@ public class Helper
         return percent;
     }
 
-    public static void AddParticel2D(Transform tran, string name, float scale = 0.1f)
+    public static void AddParticle2D(Transform tran, string name, float scale = 0.1f)
     {
         Particle2DSystem boom = MonoBehaviour.Instantiate<Particle2DSystem>(Resources.Load<Particle2DSystem>(name));
         boom.transform.SetParent(tran);
@@ -362,7 +362,7 @@ public class Helper
     }
 
     // 资源异步加载并缓存
-    public static IEnumerator LoadSpriteAsny(string url)
+    public static IEnumerator LoadSpriteAsync(string url)
     {
         // The result goes only into TextureCache under url. Nothing is assigned to any renderer.
         WWW www = new WWW(FileUtil.streamingAssetPath + url);
@@ -385,12 +385,12 @@ public class Helper
     }
 
     // 资源异步加载
-    public static IEnumerator LoadSpritesAsny(string[] urls)
+    public static IEnumerator LoadSpritesAsync(string[] urls)
     {
 
         foreach (string url in urls)
         {
-            yield return LoadSpriteAsny(url);
+            yield return LoadSpriteAsync(url);
         }
     }
 
@@ -431,7 +431,7 @@ public class Helper
         return temp;
     }
 
-    public static IEnumerator ChangeSpriteAsny(string url,SpriteRenderer sp ,  int index = 0, Action callBack = null, bool need_cache = false)
+    public static IEnumerator ChangeSpriteAsync(string url,SpriteRenderer sp ,  int index = 0, Action callBack = null, bool need_cache = false)
     {
         WWW www = new WWW(FileUtil.streamingAssetPath + url);
         yield return www;
@@ -467,7 +467,7 @@ public class Helper
         www.Dispose();
     }
 
-    public static IEnumerator ChangeSpriteAsny(string url, Image sp, int index = 0, Action callBack = null, bool isCache = false)
+    public static IEnumerator ChangeSpriteAsync(string url, Image sp, int index = 0, Action callBack = null, bool isCache = false)
     {
         WWW www = new WWW(FileUtil.streamingAssetPath + url);
         yield return www;
@@ -499,7 +499,7 @@ public class Helper
         www.Dispose();
     }
 
-    public static IEnumerator ChangeSpritesAsny(string formatUrl, RectTransform tran, Action callBack = null)
+    public static IEnumerator ChangeSpritesAsync(string formatUrl, RectTransform tran, Action callBack = null)
     {
         for (int i = 0; i < tran.childCount; i++)
         {
@@ -540,7 +540,7 @@ public class Helper
         return Sprite.Create(t, new Rect(0f, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
     }
 
-    public static IEnumerator ChangeSpritesAsny(string[] name_tbls, Image[] images , Action callback)
+    public static IEnumerator ChangeSpritesAsync(string[] name_tbls, Image[] images , Action callback)
     {
         // images must have at least as many entries as name_tbls. SetNativeSize resizes each image
         // to its loaded texture.
@@ -681,7 +681,7 @@ public class Helper
         www.Dispose();
     }
 
-    public static void DumpVecter3(Vector3 vec, string name = "debug:")
+    public static void DumpVector3(Vector3 vec, string name = "debug:")
     {
         Debug.Log(name + vec.x + "," + vec.y + "," + vec.z);
     }

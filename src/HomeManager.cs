@@ -64,7 +64,7 @@ public class HomeManager : GamePageManager
         // sprite at once.
         if (!TextureCache.GetInstance().IsContains(pic))
         {
-            StartCoroutine(Helper.ChangeSpriteAsny(pic, bg, 0, null, true));
+            StartCoroutine(Helper.ChangeSpriteAsync(pic, bg, 0, null, true));
         }
         else
         {

@@ -415,7 +415,7 @@ public class HuPopUp : BasePopUp
                 seq.AppendCallback(()=>
                     {
                         HideCutContain();
-                        ShowJiaobenTool();
+                        ShowJiaobanTool();
                         ShowBowlIn(-54f);
 						Level02Manager.Instance.PlayLevelVo (32);
 
@@ -568,13 +568,13 @@ public class HuPopUp : BasePopUp
                 }
                 AudioManager.Instance.PlaySoundEffect("sound/oven_bell");
             });
-        StartCoroutine(ShowTimDown());
+        StartCoroutine(ShowTimeDown());
     }
 
     void UpdateWaveTimeUI()
     {
         string t_path = string.Format("lv2/zuohuhu/weibolu/weishuzi_{0}.png", wave_time + 1);
-        StartCoroutine(Helper.ChangeSpriteAsny(t_path, wave_time_img, 0, null));
+        StartCoroutine(Helper.ChangeSpriteAsync(t_path, wave_time_img, 0, null));
     }
 
     /// <summary>
@@ -582,7 +582,7 @@ public class HuPopUp : BasePopUp
     /// 1 to the remaining count. The step then advances after about 6 s, in line with the 5 s knob
     /// return and bell.
     /// </summary>
-    IEnumerator ShowTimDown()
+    IEnumerator ShowTimeDown()
     {
         // Waits one frame before the first tick so the knob tweens start first.
         yield return new WaitForEndOfFrame();
@@ -613,7 +613,7 @@ public class HuPopUp : BasePopUp
         cut_contain.DOAnchorPosY(-495f, 0.8f).SetEase(Ease.OutBack);
     }
 
-    void ShowJiaobenTool()
+    void ShowJiaobanTool()
     {
         jiaoban_tool.DOAnchorPosX(100f, 0.6f).SetEase(Ease.OutBack);
     }
@@ -702,7 +702,7 @@ public class HuPopUp : BasePopUp
         ShowBowlIn();
     }
 
-    void ShowFullBlowlIn()
+    void ShowFullBowlIn()
     {
 
         FadeInWanItem();

@@ -39,7 +39,7 @@ public class Level01BubbleTriggerController : FadeTriggerController
 	void ChangePic(){
 		int index = Random.Range (1, 6);
 		string bg_path = string.Format("lv1/xifashui/paotou{0}.png",index);
-		StartCoroutine(Helper.ChangeSpriteAsny(bg_path,sp,0,null,false));
+		StartCoroutine(Helper.ChangeSpriteAsync(bg_path,sp,0,null,false));
 	}
 
 	public override void OnMaxContact ()

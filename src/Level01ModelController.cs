@@ -84,7 +84,7 @@ public class Level01ModelController : BaseModelController {
 
         FaceController face_controller = GetComponentInChildren<FaceController> () as FaceController;
         if (face_controller) {
-            face_controller.StopTeerParticle ();
+            face_controller.StopTearParticle ();
         }
     }
     protected override void OnDrink ()
@@ -93,7 +93,7 @@ public class Level01ModelController : BaseModelController {
 
         FaceController face_controller = GetComponentInChildren<FaceController> () as FaceController;
         if (face_controller) {
-            face_controller.StopTeerParticle ();
+            face_controller.StopTearParticle ();
         }
     }
 }

@@ -333,7 +333,7 @@ public class Level01UIController : BaseLevelUIController
         
 		condition_queue.Enqueue(() =>
 		{
-            ConifgShowerNotDrag();
+            ConfigShowerNotDrag();
             Level01Manager.Instance.viewController.DestroyToyTrigger();
             HideBench();
             ShowUIMapBtn(0.5f);
@@ -653,7 +653,7 @@ public class Level01UIController : BaseLevelUIController
         Level01Manager.Instance.viewController.ConfigTriggerShower(tool);
     }
 
-    void ConifgShowerNotDrag()
+    void ConfigShowerNotDrag()
     {
         Destroy(show_drag.gameObject, 0.2f);
         Level01Manager.Instance.viewController.ShowShower();

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -120,7 +119,7 @@ public class Level02ModelController : BaseModelController
 	{
 		int id = this.PeekId();
 		string path = string.Format("lv2/face_thing/{0}.png", id);
-		base.StartCoroutine(Helper.ChangeSpriteAsny(path, this.face_thing, 0, null, false));		// 展示对应遮罩
+		base.StartCoroutine(Helper.ChangeSpriteAsync(path, this.face_thing, 0, null, false));		// 展示对应遮罩
 		this.face_thing.DOFade(1f, 0.5f);
 		if (id == 3)		// 关卡指引音播放
 		{
@@ -175,7 +174,7 @@ public class Level02ModelController : BaseModelController
 		FaceController face = base.GetComponentInChildren<FaceController>();
 		if (face)
 		{
-			face.StopTeerParticle();
+			face.StopTearParticle();
 		}
 	}
 
@@ -186,7 +185,7 @@ public class Level02ModelController : BaseModelController
 		FaceController face = base.GetComponentInChildren<FaceController>();
 		if (face)
 		{
-			face.StopTeerParticle();
+			face.StopTearParticle();
 		}
 	}
 }

@@ -539,7 +539,7 @@ public class Level03UIController : BaseLevelUIController
         {
             par = chair_parent;
         }
-        StartCoroutine(Helper.ChangeSpritesAsny(path, par, () =>
+        StartCoroutine(Helper.ChangeSpritesAsync(path, par, () =>
         {
             // Chair icons (index 4) keep their size; other icons are scaled and set to native
             // sprite size after loading.

@@ -162,9 +162,9 @@ public class Level04ModelController : BaseModelController {
 				ctr.ResetFade();
 			}
 		});
-		if(!Level04Manager.Instance.uiController.HasShowTipPapter){
+		if(!Level04Manager.Instance.uiController.HasShowTipPaper){
 			Level04Manager.Instance.uiController.TipOnPaper();
-			Level04Manager.Instance.uiController.HasShowTipPapter = true;
+			Level04Manager.Instance.uiController.HasShowTipPaper = true;
 		}
 		// The feeding shows no bubble, so the next wish follows after one second.
 		Helper.DelayCall (1f, () => {
@@ -197,7 +197,7 @@ public class Level04ModelController : BaseModelController {
 		}else{
 			EnableToolById (next_id);
 			string url = GetUrlById (next_id);
-			StartCoroutine (Helper.ChangeSpriteAsny (url, show_sprite, 0, null, false));
+			StartCoroutine (Helper.ChangeSpriteAsync (url, show_sprite, 0, null, false));
 			think_bubble.localScale = Vector3.zero;
 			think_bubble.DOScale (1.5f, 0.6f).SetEase (Ease.OutBack).OnComplete (() => {
 				UnHappy ();
@@ -214,7 +214,7 @@ public class Level04ModelController : BaseModelController {
 		base.OnHappy ();
         FaceController tmp_face = GetComponentInChildren<FaceController>();
         if(tmp_face){
-			tmp_face.StopTeerParticle();
+			tmp_face.StopTearParticle();
         }
     }
 

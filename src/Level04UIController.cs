@@ -34,7 +34,7 @@ public class Level04UIController : BaseLevelUIController {
     protected bool showBottomTool = true;
 
 	protected bool has_show_tip_paper = false;
-	public bool HasShowTipPapter
+	public bool HasShowTipPaper
 	{
 		get{ return has_show_tip_paper;}
 		set{ has_show_tip_paper = value;}
@@ -219,7 +219,7 @@ public class Level04UIController : BaseLevelUIController {
 	{
 		isShowBeizi = flag;
 	}
-	public void CheckSHowBeizi()
+	public void CheckShowBeizi()
 	{
 		if (isShowBeizi) {
 			Level04Manager.Instance.viewController.ShowBeizi ();

@@ -27,7 +27,7 @@ public class LipTriggerController : BaseTriggerController {
 	{
 		string naizui_res_url = "Lv4/10.png";
 		AudioManager.Instance.PlaySoundEffect ("vo/level04/4_3"); 
-		StartCoroutine (Helper.ChangeSpriteAsny (naizui_res_url, naizui.GetComponent<SpriteRenderer>(), 0, null, false));
+		StartCoroutine (Helper.ChangeSpriteAsync (naizui_res_url, naizui.GetComponent<SpriteRenderer>(), 0, null, false));
 		naizui.localScale = new Vector3 (3f, 3f, 3f);
 		naizui.DOScale (1f, 0.6f).SetEase (Ease.OutBack);
 		// The drag tool returns home and accepts touches again after 1 second.

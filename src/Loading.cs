@@ -56,7 +56,7 @@ public class Loading : MonoBehaviour
     {
         if (!TextureCache.GetInstance().IsContains(url))
         {
-            StartCoroutine(Helper.ChangeSpriteAsny(url, img));
+            StartCoroutine(Helper.ChangeSpriteAsync(url, img));
         }
         else
         {

@@ -31,8 +31,8 @@ public class MenuController : MonoBehaviour
 		// Everything starts folded and hidden, placed at once with no animation.
 		Helper.HideUI(expandBtn);
 
-		HideVirtical(true);
-		HideHorical(true);
+		HideVertical(true);
+		HideHorizontal(true);
 	}
 
 	/// <summary>
@@ -58,8 +58,8 @@ public class MenuController : MonoBehaviour
 		Helper.HideUI(normalBtn);
 		Helper.ShowUI(expandBtn);
 
-		ShowVirtical();
-		ShowHorical();
+		ShowVertical();
+		ShowHorizontal();
 	}
 
 	/// <summary>
@@ -89,7 +89,7 @@ public class MenuController : MonoBehaviour
 		}
 	}
 
-	public void HideVirtical(bool rightNow = false)
+	public void HideVertical(bool rightNow = false)
 	{
 		HideContain(virtical, rightNow);
 	}
@@ -116,21 +116,21 @@ public class MenuController : MonoBehaviour
 		}
 	}
 
-	void HideHorical(bool rightNow = false)
+	void HideHorizontal(bool rightNow = false)
 	{
 		HideContain(horical, rightNow);
 	}
 
-	void ShowHorical()
+	void ShowHorizontal()
 	{
 		// Snap all children home first so each expansion animates from the normal button.
-		HideHorical(true);
+		HideHorizontal(true);
 		ShowContain(horical,new Vector2(0,-1));
 	}
 
-	public void ShowVirtical()
+	public void ShowVertical()
 	{
-		HideVirtical(true);
+		HideVertical(true);
 		ShowContain(virtical,new Vector2(-1,0));
 	}
 
@@ -139,8 +139,8 @@ public class MenuController : MonoBehaviour
 		Helper.HideUI(expandBtn);
 		Helper.ShowUI(normalBtn);
 
-		HideVirtical();
-		HideHorical();
+		HideVertical();
+		HideHorizontal();
 	}
 
 }

@@ -17,7 +17,7 @@ public class MilkBottleController : MonoBehaviour
     public RectTransform hot_water_bottle;
     public Image progressbar;
     public RectTransform slider;
-    protected bool has_show_whiter_water;
+    protected bool has_show_white_water;
     protected float percent;
 
 	// Use this for initialization
@@ -25,7 +25,7 @@ public class MilkBottleController : MonoBehaviour
 	{
 	    percent = 0f;
 	    slider.gameObject.SetActive(false);
-        has_show_whiter_water = false;
+        has_show_white_water = false;
 	}
 	
 	// Update is called once per frame
@@ -107,11 +107,11 @@ public class MilkBottleController : MonoBehaviour
     {
         slider.gameObject.SetActive(true);
         percent += 0.01f;
-        if(percent >= 0.5f && !has_show_whiter_water)
+        if(percent >= 0.5f && !has_show_white_water)
         {
             string path = "lv2/milk/naiping_3.png";
             water.sprite =  MilkPopUp.GetInstance().loadedSprite[path];
-            has_show_whiter_water = true;
+            has_show_white_water = true;
         }
         if(percent >= 1f)
         {

@@ -30,7 +30,7 @@ public class NaizuiTriggerController : BaseTriggerController {
 			naizui_res_url = "Lv4/8_3.png";
 		}
 		AudioManager.Instance.PlaySoundEffect ("sound/pacifier"); 
-		StartCoroutine (Helper.ChangeSpriteAsny (naizui_res_url, naizui.GetComponent<SpriteRenderer>(), 0, null, false));
+		StartCoroutine (Helper.ChangeSpriteAsync (naizui_res_url, naizui.GetComponent<SpriteRenderer>(), 0, null, false));
 		naizui.localScale = new Vector3 (2f, 2f, 2f);
 		naizui.DOScale (1f, 0.6f).SetEase (Ease.OutBack);
 		m_tool.GetComponent<UGUIDrag> ().BackPosition ();

@@ -89,7 +89,7 @@ public class NappyPopUp : BasePopUp
         yield return new WaitForEndOfFrame();
         UpdateCan(Color.white);
     }
-    void RamdomPenColor()
+    void RandomPenColor()
     {
         // Random.Range with ints excludes the upper bound, giving 1..20, which maps to table
         // indexes 0..19.
@@ -118,7 +118,7 @@ public class NappyPopUp : BasePopUp
         switch(chose_id)
         {
             case 1:
-            RamdomPenColor();
+            RandomPenColor();
             break;
 
             case 2:
@@ -188,7 +188,7 @@ public class NappyPopUp : BasePopUp
 
         string url =  string.Format("lv1/diy/tags/{0}.png",id);
         Image img = tran.GetComponent<Image>();
-        StartCoroutine(Helper.ChangeSpriteAsny(url,img ,0,()=>{
+        StartCoroutine(Helper.ChangeSpriteAsync(url,img ,0,()=>{
             img.SetNativeSize();
             tran.DOScale(Vector3.one,0.2f);
         } ));
@@ -198,7 +198,7 @@ public class NappyPopUp : BasePopUp
     {
         string url =  string.Format("lv1/diy/pattern/{0}.png",id);
 
-        StartCoroutine(Helper.ChangeSpriteAsny(url,pattern_bg,0,()=>{
+        StartCoroutine(Helper.ChangeSpriteAsync(url,pattern_bg,0,()=>{
             // The colour is reset to white because CleanAllDesign fades this image to alpha 0.
             pattern_bg.color = Color.white;
         } ));
@@ -342,7 +342,7 @@ public class NappyPopUp : BasePopUp
                 }
             }
         }
-        StartCoroutine(Helper.ChangeSpritesAsny(urls,images,()=>{
+        StartCoroutine(Helper.ChangeSpritesAsync(urls,images,()=>{
             for(int i = 0; i < images.Length; i++)
             {
                 images[i].color = Color.white;
@@ -379,7 +379,7 @@ public class NappyPopUp : BasePopUp
         } ));
     }
 
-    void EnableRedudant(bool enable)
+    void EnableRedundant(bool enable)
     {
         // Slots 12 to 15 exist only for the 16-icon tools; the content width and offset are set to
         // match.
@@ -411,22 +411,22 @@ public class NappyPopUp : BasePopUp
         parent_tran.anchoredPosition = new Vector2(x,parent_tran.anchoredPosition.y);
         if(chose_id == 1)
         {
-            EnableRedudant(true);
+            EnableRedundant(true);
             ChangeImages(icon_parent, 16);
         }
         else if(chose_id == 2)
         {
-            EnableRedudant(true);
+            EnableRedundant(true);
             ChangeImages(icon_parent, 16);
         }
         else if(chose_id == 3)
         {
-            EnableRedudant(false);
+            EnableRedundant(false);
             ChangeImages(icon_parent,12);
         }
         else if(chose_id == 4)
         {
-            EnableRedudant(false);
+            EnableRedundant(false);
             ChangeImages(icon_parent,12);
         }
     }
@@ -524,7 +524,7 @@ public class NappyPopUp : BasePopUp
         // branch runs.
         if(Input.GetMouseButton(0) && painter && !m_clickDraw)
         {
-            Helper.DumpVecter3(Input.mousePosition,"Input.mousePosition:");
+            Helper.DumpVector3(Input.mousePosition,"Input.mousePosition:");
             painter.Drawing(Input.mousePosition);
         }
         if(Input.GetMouseButtonUp(0))

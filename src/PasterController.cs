@@ -16,7 +16,7 @@ public class PasterController : SpriteDrag
         RotateScale
     }
 
-    protected Vector3 lastFramPos;
+    protected Vector3 lastFramePos;
     public DragType dragType;
     public Transform drag_tips;
     protected Transform drag_target;
@@ -91,7 +91,7 @@ public class PasterController : SpriteDrag
         Vector3 currentScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_screenPosition.z);
 
         m_currentPosition = rayCastCamera.ScreenToWorldPoint(currentScreenSpace);
-        lastFramPos = m_currentPosition;
+        lastFramePos = m_currentPosition;
 
         // A grab far from the centre relative to scale chooses rotate-and-scale. For example, with
         // scale 1, a grab 0.7 units or more from the centre rotates.
@@ -135,7 +135,7 @@ public class PasterController : SpriteDrag
             m_dragMoveDamp += 0.01f;
         }
 
-        lastFramPos = m_currentPosition;
+        lastFramePos = m_currentPosition;
 
         m_screenPosition = rayCastCamera.WorldToScreenPoint(dragTarget.position);
         Vector3 currentScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_screenPosition.z);
@@ -160,14 +160,14 @@ public class PasterController : SpriteDrag
         {
             // 旋转和缩放分离
             // 求当前点和上一点的 z 轴的 叉积， z为正 则说明我们的旋转方向是顺时针，z为负则说明是逆时针
-            Vector3 cross = Vector3.Cross(lastFramPos - m_cachePosition, speedPos - m_cachePosition);
+            Vector3 cross = Vector3.Cross(lastFramePos - m_cachePosition, speedPos - m_cachePosition);
             // The z of the cross product is signed by turn direction, and 10 scales it to degrees
             // per call.
             float angle = cross.z * 10;
             dragTarget.transform.Rotate(0,0, angle);
 
             //缩放计算
-            float disNum = (m_currentPosition - m_cachePosition).magnitude - (lastFramPos - m_cachePosition).magnitude;
+            float disNum = (m_currentPosition - m_cachePosition).magnitude - (lastFramePos - m_cachePosition).magnitude;
             Vector3 ca = dragTarget.transform.localScale + new Vector3(disNum, disNum, disNum);
             float max = 2.0f;
             float min = 0.3f;

@@ -28,7 +28,7 @@ public class RotateTouch : MonoBehaviour
 		if (target == null) {
 			return;
 		}
-		Helper.DumpVecter3 (evt.position,"evt:");
+		Helper.DumpVector3 (evt.position,"evt:");
 		var direct = evt.position - evt.pressPosition;
 		// center is required; a missing reference throws on every move.
 		var dis = Vector3.Distance (evt.position,center.localPosition);

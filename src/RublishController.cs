@@ -77,7 +77,7 @@ public class RublishController : BaseTriggerController
         Destroy(fly_contain.gameObject);
 
         string end_pic = "Lv3/garbage_3.png";
-        StartCoroutine(Helper.ChangeSpriteAsny(end_pic, front));
+        StartCoroutine(Helper.ChangeSpriteAsync(end_pic, front));
 
         AudioManager.Instance.PlaySoundEffect("sound/plastic_tie");
     }

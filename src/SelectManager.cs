@@ -73,7 +73,7 @@ public class SelectManager : GamePageManager
         // Shown only once; the 9-second wait holds the menu until the story has played.
         if(show_story && !GameData.GetInstance().HasShowStory)
         {
-            StoryBoardPopup.ShowStoyBoard("bg/story.png","vo/MC/Opening",7);
+            StoryBoardPopup.ShowStoryBoard("bg/story.png","vo/MC/Opening",7);
 
             GameData.GetInstance().HasShowStory = true;
             yield return new WaitForSeconds(9f);

@@ -66,7 +66,7 @@ public class StoryBoardPopup : BasePopUp
 	/// The fields are set after Show returns, so they must be in place before Start and OnStart
 	/// read them.
 	/// </summary>
-	public static StoryBoardPopup ShowStoyBoard(string bgurl, string txtInfoUrl, string sounds, float soundTime)
+	public static StoryBoardPopup ShowStoryBoard(string bgurl, string txtInfoUrl, string sounds, float soundTime)
 	{
 		var ui = BasePopUp.Show<StoryBoardPopup>("StoryBoardPopup");
 
@@ -81,7 +81,7 @@ public class StoryBoardPopup : BasePopUp
 	/// <summary>
 	/// This overload leaves txtInfoUrl unset.
 	/// </summary>
-	public static StoryBoardPopup ShowStoyBoard(string bgurl, string sounds, float soundTime)
+	public static StoryBoardPopup ShowStoryBoard(string bgurl, string sounds, float soundTime)
 	{
 		var ui = BasePopUp.Show<StoryBoardPopup>("StoryBoardPopup");
 

@@ -30,7 +30,7 @@ public class ToyTriggerController : BaseTriggerController {
 			naizui_res_url = "Lv4/9_1.png";
 		}
 		// Scaling waits for the sprite to load so the old image doesn't pop in.
-		StartCoroutine (Helper.ChangeSpriteAsny (naizui_res_url, naizui.GetComponent<SpriteRenderer>(), 0, () => {
+		StartCoroutine (Helper.ChangeSpriteAsync (naizui_res_url, naizui.GetComponent<SpriteRenderer>(), 0, () => {
 			naizui.localScale = new Vector3 (3f, 3f, 3f);
 			naizui.DOScale (2f, 0.6f).SetEase (Ease.OutBack);
 		}, false));

@@ -55,7 +55,7 @@ public class Level04Tests : GameTest
         bedTool.onToolEnd.AddListener(ui.CheckShowBed);
         var beiziTool = Tool("beizi_tool", bottom, bed);
         beiziTool.onHoverCollisionsEvt.AddListener(() => ui.SetShowBeizi(true));
-        beiziTool.onToolEnd.AddListener(ui.CheckSHowBeizi);
+        beiziTool.onToolEnd.AddListener(ui.CheckShowBeizi);
         var bellTool = Tool("bell_tool", bottom, bed);
         bellTool.onHoverCollisionsEvt.AddListener(ui.ShowRing);
         ui.bed_tool = bedTool;
