@@ -797,7 +797,7 @@ public class Level01UIController : BaseLevelUIController
         }
         HideTip();
         AudioManager.Instance.PlaySoundEffect("sound/tap");
-        ShowerPopUp popup = BasePopUp.Show<ShowerPopUp>("ShowerPopUp", null);
+        BasePopUp.Show<ShowerPopUp>("ShowerPopUp", null);
     }
 
     public void CheckTowelComplete()

@@ -228,15 +228,15 @@ public class Level02ModelTriggerController : BaseTriggerController
 		switch (id)
 		{
 		case 1:
-			MilkPopUp milkPopUp = BasePopUp.Show<MilkPopUp>("MilkPopUp", null);
+			BasePopUp.Show<MilkPopUp>("MilkPopUp", null);
 			Messenger.AddListener("milk_complete", this.OnMilkComplete);
 			break;
 		case 2:
-			JuicePopUp juicePopUp = BasePopUp.Show<JuicePopUp>("JuicePopUp", null);
+			BasePopUp.Show<JuicePopUp>("JuicePopUp", null);
 			Messenger.AddListener("juice_complete", this.OnJuiceComplete);
 			break;
 		case 3:
-			HuPopUp huPopUp = BasePopUp.Show<HuPopUp>("HuPopUp", null);
+			BasePopUp.Show<HuPopUp>("HuPopUp", null);
 			Messenger.AddListener("burnt_complete", this.OnBurntComplete);
 			break;
 		}

@@ -167,19 +167,19 @@ public class Level02UIController : BaseLevelUIController
   {
     if (GameObject.FindGameObjectWithTag("PopUp"))
       return;
-    HuPopUp popUp = BasePopUp.Show<HuPopUp>("HuPopUp");
+    BasePopUp.Show<HuPopUp>("HuPopUp");
   }
   public void OnClickMilkBottle()
   {
     if (GameObject.FindGameObjectWithTag("PopUp"))
       return;
-    MilkPopUp popUp = BasePopUp.Show<MilkPopUp>("MilkPopUp");
+    BasePopUp.Show<MilkPopUp>("MilkPopUp");
   }
   public void OnClickJuiceBottle()
   {
     if (GameObject.FindGameObjectWithTag("PopUp"))
       return;
-    JuicePopUp popUp = BasePopUp.Show<JuicePopUp>("JuicePopUp");
+    BasePopUp.Show<JuicePopUp>("JuicePopUp");
   }
 
   public void ShowAni()

@@ -212,7 +212,7 @@ public class Level04UIController : BaseLevelUIController {
 				// 如果已经存在了弹簧窗口
 				return;
 			}
-			BabyBedPopUp tmp_pop = BasePopUp.Show< BabyBedPopUp> ("BedPopUp");
+			BasePopUp.Show< BabyBedPopUp> ("BedPopUp");
 		}
 	}
 	public void SetShowBeizi(bool flag)
@@ -236,7 +236,7 @@ public class Level04UIController : BaseLevelUIController {
 		Helper.DelayCall (1f, () => {
 			bell_tool.GetComponent<Image> ().raycastTarget = true;
 		});
-		BellPopUp tmp_pop = BasePopUp.Show< BellPopUp> ("BellPopUp");
+		BasePopUp.Show< BellPopUp> ("BellPopUp");
 	}
 
 	public void OnClickMap()

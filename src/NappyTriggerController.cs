@@ -17,6 +17,6 @@ public class NappyTriggerController : BaseTriggerController
 			ctr.UnHappy();
 		}
 		Helper.RandomBabyUnhappy();
-		NappyPopUp nappyPopUp = BasePopUp.Show<NappyPopUp>("NappyPopUp", null);
+		BasePopUp.Show<NappyPopUp>("NappyPopUp", null);
 	}
 }

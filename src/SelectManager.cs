@@ -21,7 +21,7 @@ public class SelectManager : GamePageManager
     /// <summary>
     /// The opening story is skipped when running in the macOS editor.
     /// </summary>
-    bool show_story = Application.platform == RuntimePlatform.OSXEditor ? false : true;
+    bool show_story = Application.platform != RuntimePlatform.OSXEditor;
 
     protected override void Start()
     {
