@@ -1019,9 +1019,9 @@ public class Level01UIController : BaseLevelUIController
         tran2.DOAnchorPosX(moveToX2, 0.6f);
     }
 
-    public void UpdateDesign(RectTransform desing_contain)
+    public void UpdateDesign(RectTransform design_contain)
     {
-		Transform trans = desing_contain;
+		Transform trans = design_contain;
 
         var tool_array = trans.GetComponentInChildren<RenderTexturePainter>();
         if (tool_array)
@@ -1058,7 +1058,7 @@ public class Level01UIController : BaseLevelUIController
         tran.anchoredPosition = new Vector2(moveX, moveY);
         // design_list order follows the order the rounds finish. MoveDesignOut needs index 0, and
         // MoveDesignIn needs both 0 and 1.
-        design_list.Add(desing_contain);
+        design_list.Add(design_contain);
         //展示后，开始下一步
         Helper.DelayCall(2, () =>
         {
